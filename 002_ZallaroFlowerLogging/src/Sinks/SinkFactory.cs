@@ -1,0 +1,70 @@
+using System;
+using System.Collections;
+
+using Zallaro.Flower.Logging.Config;
+using Zallaro.Flower.Logging.Sinks;
+
+namespace Zallaro.Flower.Logging.Sinks
+{
+	/// <summary>
+	/// Sink的工厂
+	/// </summary>
+	public class SinkFactory
+	{
+		/// <summary>
+		/// 构造方法
+		/// </summary>
+		private SinkFactory()
+		{
+		}
+
+        /// <summary>
+        /// 获得ISink的实例
+        /// </summary>
+        /// <param name="sinkData">ISink的数据</param>
+        /// <returns>ISink的实例</returns>
+        public static ILogSink GetSink(SinkData sinkData)
+        {
+            if (sinkData == null)
+            {
+                throw new ArgumentNullException("sinkData");
+            }
+
+            // The cache is not locked; concurrent first calls for the same data can reach Add
+            // twice, and the second Add throws ArgumentException.
+            if (ms_Sinks == null)
+            {
+                ms_Sinks = new Hashtable();
+            }
+
+            // Keys are SinkData instances compared by reference, so each configured sink is built
+            // once for the loaded configuration.
+            if (!ms_Sinks.ContainsKey(sinkData))
+            {
+                ILogSink logSink = CreateSink(sinkData);
+                ms_Sinks.Add(sinkData, logSink);
+            }
+
+            return (ILogSink)ms_Sinks[sinkData];
+        }
+
+        /// <summary>
+        /// 根据Sink配置数据创建Sink对象
+        /// </summary>
+        /// <param name="sinkData">Sink配置数据</param>
+        /// <returns>Sink对象</returns>
+        private static ILogSink CreateSink(SinkData sinkData)
+        {
+            // The type must have a public constructor taking the data object; an unresolvable name
+            // gives null and CreateInstance throws.
+            Type type = System.Type.GetType(sinkData.TypeName);
+            object[] parameters = new object[1] { sinkData };
+            ILogSink sink = null;
+            sink = (ILogSink)Activator.CreateInstance(type, parameters);
+
+            return sink;
+        }
+
+        private static Hashtable ms_Sinks = null;
+	}
+}

@@ -1,0 +1,95 @@
+using System.Collections.Specialized;
+using System.Configuration;
+using System.Web;
+
+namespace Zallaro.Flower.SystemFramework
+{
+	/// <summary>
+	/// Reads connection strings from the standard connectionStrings section of the application
+	/// configuration, with no decryption.
+	/// </summary>
+	public class ConnectionPoolEnterprise : IConnectionPool
+	{
+		public ConnectionPoolEnterprise()
+		{
+		}
+
+		private static NameValueCollection m_connectionPool;
+
+		static ConnectionPoolEnterprise()
+		{
+			// Cast with "as" yields null if the section is not a NameValueCollection, so
+			// GetConnectionPool may return null.
+			m_connectionPool = ConfigurationManager.GetSection("connectionStrings") as NameValueCollection;
+		}
+
+
+
+		#region IConnectionPool 成员
+
+		/// <summary>
+		/// 读取指定的DateBase的连接字符串
+		/// </summary>
+		/// <param name="name">DateBase的名称</param>
+		public string GetConnectionString(string name)
+		{
+            string connString = string.Empty;
+            ConnectionStringSettingsCollection connStrColl = ConfigurationManager.ConnectionStrings;
+            if (connStrColl != null)
+            {
+                ConnectionStringSettings connStr;
+                // Name matching is case-sensitive: only "FlowER" and "FlowER_History" are special,
+                // and any other name, including null, reads GAIA.BPM.
+                switch (name)
+                {
+                    // "FlowER" returns an empty string, so GetOnlineConnectionString and
+                    // GetFlowERConnectionString always return empty here.
+                    case "FlowER":
+                        break;
+                    case "FlowER_History":
+                        connStr = connStrColl["GAIA.BPM.HISTORY"];
+                        if (connStr != null)
+                        {
+                            connString = connStr.ConnectionString;
+                        }
+                        break;
+                    default:
+                        connStr = connStrColl["GAIA.BPM"];
+                        if (connStr != null)
+                        {
+                            connString = connStr.ConnectionString;
+                        }
+                        break;
+                }
+            }
+            // Returns an empty string, never null, when the entry is absent.
+            return connString;
+		}
+
+		public string GetOnlineConnectionString()
+		{
+            return GetConnectionString("FlowER");
+		}
+
+        public string GetFlowERConnectionString()
+        {
+            return GetConnectionString("FlowER");
+        }
+
+
+		/// <summary>
+		/// 刷新连接池
+		/// </summary>
+		public bool Refresh()
+		{
+			// Always reports success; entries are read from ConfigurationManager on every call.
+			return true;
+		}
+		#endregion
+
+		public static NameValueCollection GetConnectionPool()
+		{
+			return m_connectionPool;
+		}
+	}
+}
