@@ -38,14 +38,10 @@ namespace Zallaro.Flower.SystemFramework
             if (connStrColl != null)
             {
                 ConnectionStringSettings connStr;
-                // Name matching is case-sensitive: only "FlowER" and "FlowER_History" are special,
-                // and any other name, including null, reads GAIA.BPM.
+                // Name matching is case-sensitive: only "FlowER_History" is special, and any other
+                // name, "FlowER" and null included, reads GAIA.BPM.
                 switch (name)
                 {
-                    // "FlowER" returns an empty string, so GetOnlineConnectionString and
-                    // GetFlowERConnectionString always return empty here.
-                    case "FlowER":
-                        break;
                     case "FlowER_History":
                         connStr = connStrColl["GAIA.BPM.HISTORY"];
                         if (connStr != null)

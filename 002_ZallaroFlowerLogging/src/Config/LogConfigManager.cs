@@ -45,8 +45,8 @@ namespace Zallaro.Flower.Logging.Config
 		/// <returns>~</returns>
 		private static LoggingSetting LoadConfig()
 		{
-			// BaseDirectory ends with a separator, so simple concatenation yields a valid path.
-			string configPath = AppDomain.CurrentDomain.BaseDirectory + LOG_CONFIG_NAME;
+			// BaseDirectory may or may not end with a separator (Mono hosts leave it off).
+			string configPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, LOG_CONFIG_NAME);
             if (!File.Exists(configPath))
             {
                 string message = "Can not find log config file: " + configPath;
