@@ -5,12 +5,12 @@ using Zallaro.Flower.SystemFramework;
 using Zallaro.Flower.DataAccessLayer;
 using Zallaro.Flower.ApproveModel;
 using System.Xml.Serialization;
-using ZallaRoGuru.GAIA.BPM.Entity;
-using ZallaRoGuru.GAIA.BPM.DomainCore;
-using ZallaRoGuru.GAIA.BPM.Model;
-using ZallaRoGuru.GAIA.BPM.Common.Enums;
-using ZallaRoGuru.GAIA.BPM.Common.BPMCM;
-using ZallaRoGuru.GAIA.Kernel.Services;
+using SydaDor.GAIA.BPM.Entity;
+using SydaDor.GAIA.BPM.DomainCore;
+using SydaDor.GAIA.BPM.Model;
+using SydaDor.GAIA.BPM.Common.Enums;
+using SydaDor.GAIA.BPM.Common.BPMCM;
+using SydaDor.GAIA.Kernel.Services;
 
 namespace Zallaro.Flower.Participant
 {	

@@ -8,10 +8,10 @@ using Zallaro.Flower.DBUtility.Database;
 using Zallaro.Flower.UtilityShell;
 using Zallaro.Flower.DataAccessLayer.Entity;
 using Zallaro.Flower.FormEngine;
-using ZallaRoGuru.GAIA.BPM.Core;
+using SydaDor.GAIA.BPM.Core;
 using Zallaro.Flower.SystemFramework.ActionEngine;
-using ZallaRoGuru.GAIA.BPM.Common.Enums;
-using ZallaRoGuru.GAIA.BPM.Common;
+using SydaDor.GAIA.BPM.Common.Enums;
+using SydaDor.GAIA.BPM.Common;
 
 namespace Zallaro.Flower.Facade
 {

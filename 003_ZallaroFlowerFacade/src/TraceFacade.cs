@@ -2,9 +2,9 @@ using System;
 using System.Data;
 using Zallaro.Flower.SystemFramework;
 using Zallaro.Flower.DataAccessLayer.Module;
-using ZallaRoGuru.GAIA.BPM.Core;
-using ZallaRoGuru.GAIA.BPM.Common.Enums;
-using ZallaRoGuru.GAIA.BPM.Common;
+using SydaDor.GAIA.BPM.Core;
+using SydaDor.GAIA.BPM.Common.Enums;
+using SydaDor.GAIA.BPM.Common;
 
 namespace Zallaro.Flower.Facade
 {

@@ -2,13 +2,13 @@ using System;
 
 using Zallaro.Flower.FMConditionService;
 
-using ZallaRoGuru.GAIA;
-using ZallaRoGuru.GAIA.Core;
+using SydaDor.GAIA;
+using SydaDor.GAIA.Core;
 
-using ZallaRoGuru.GAIA.Kernel.Entity;
-using ZallaRoGuru.GAIA.Kernel.Services;
-using ZallaRoGuru.GAIA.BPM.Common.Enums;
-using ZallaRoGuru.GAIA.BPM.Common.Utility;
+using SydaDor.GAIA.Kernel.Entity;
+using SydaDor.GAIA.Kernel.Services;
+using SydaDor.GAIA.BPM.Common.Enums;
+using SydaDor.GAIA.BPM.Common.Utility;
 
 namespace Zallaro.Flower.FMCondition
 {

@@ -11,20 +11,27 @@ namespace Zallaro.Flower.DBUtility.Database
 	{
 
         /// <summary>
-        /// Each read builds a new inner connection, chosen by the static ConnectionType.
-        /// "SqlServer" gives SqlServerConnection and any other value gives GlimpseConnection. No
-        /// state is kept on this property between reads.
+        /// The first read builds the inner connection on this Connection's database key, chosen
+        /// by the static ConnectionType: "SqlServer" gives SqlServerConnection and any other
+        /// value gives GlimpseConnection. Later reads return the same object.
         /// </summary>
         private IConnection InnerConnection
         {
             get
             {
-                if (m_ConnectionType == "SqlServer")
-                    return new SqlServerConnection();
-                else
-                    return new GlimpseConnection();
+                if (m_InnerConnection == null)
+                {
+                    if (m_ConnectionType == "SqlServer")
+                        m_InnerConnection = new SqlServerConnection(m_DatabaseKey);
+                    else
+                        m_InnerConnection = new GlimpseConnection(m_DatabaseKey);
+                }
+                return m_InnerConnection;
             }
         }
+
+        private IConnection m_InnerConnection;
+        private string m_DatabaseKey;
 
 		/// <summary>
 		/// This is static, so it is shared by every Connection in the process. Changing
@@ -225,6 +232,7 @@ namespace Zallaro.Flower.DBUtility.Database
 			// A missing key, or one that resolves to an empty string, throws. The error names the
 			// key, version type and company ID, so a constructor that reaches here never keeps an
 			// empty string.
+			m_DatabaseKey = databaseKey;
 			m_ConnectionString = Zallaro.Flower.SystemFramework.ConnectionPool.GetConnectionString(databaseKey);
 			if (string.IsNullOrEmpty(m_ConnectionString))
 			{

@@ -13,7 +13,13 @@ namespace Zallaro.Flower.DBUtility.Database
         /// </summary>
         Kernal,
         Online,
-        History
+        History,
+        /// <summary>
+        /// The names the parts also write for the same three databases.
+        /// </summary>
+        FlowER = Kernal, KERNAL = Kernal, FLOWERKernel = Kernal, SQLServer = Kernal, SQLSERVER = Kernal,
+        SqlServer = Kernal, SqlClient = Kernal, BPM = Kernal, GLOBAL_DB = Kernal,
+        BACKUP_HISTORY = History
     }
 
     /// <summary>
@@ -26,7 +32,9 @@ namespace Zallaro.Flower.DBUtility.Database
         /// With DataReader, the returned object is a SqlDataReader that still holds its connection
         /// open until it is closed.
         /// </summary>
-        DataReader
+        DataReader,
+        AsDataSet = DataSet,
+        AsDataReader = DataReader
     }
 
 

@@ -2,7 +2,7 @@ using System;
 using Zallaro.Flower.FMCondition;
 using Zallaro.Flower.FormEngine.DataAccess;
 using Zallaro.Flower.FormEngine.CommonBase;
-using ZallaRoGuru.GAIA.Infrastructure;
+using SydaDor.GAIA.Infrastructure;
 
 namespace Zallaro.Flower.FormEngine
 {

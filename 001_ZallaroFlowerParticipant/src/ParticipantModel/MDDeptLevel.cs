@@ -7,7 +7,7 @@ using Zallaro.Flower.Participant.ParticipantModel;
 using Zallaro.Flower.SystemFramework;
 using Zallaro.Flower.SystemFramework.Table;
 using Zallaro.Flower.ApproveModel;
-using ZallaRoGuru.GAIA.Infrastructure;
+using SydaDor.GAIA.Infrastructure;
 
 namespace Zallaro.Flower.Participant.ParticipantModel
 {

@@ -6,11 +6,11 @@ using Zallaro.Flower.UtilityShell;
 using Zallaro.Flower.Participant.ParticipantModel;
 using Zallaro.Flower.SystemFramework;
 using Zallaro.Flower.SystemFramework.Table;
-using ZallaRoGuru.GAIA.BPM.Common.Enums;
-using ZallaRoGuru.GAIA.BPM.DomainCore;
-using ZallaRoGuru.GAIA.BPM.Model;
-using ZallaRoGuru.GAIA.Infrastructure;
-using ZallaRoGuru.GAIA.Kernel.Services;
+using SydaDor.GAIA.BPM.Common.Enums;
+using SydaDor.GAIA.BPM.DomainCore;
+using SydaDor.GAIA.BPM.Model;
+using SydaDor.GAIA.Infrastructure;
+using SydaDor.GAIA.Kernel.Services;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -119,7 +119,7 @@ namespace Zallaro.Flower.Participant.ParticipantModel
                 bool isApplyerForApprove = string.Equals(isApplyer, "Y", StringComparison.OrdinalIgnoreCase);
                 string isUpgrade = TableFieldsHelper.GetStringValue(dtc, 0, 0, FM_MDProjectLevel.IS_UPGRADE);
                 bool upgradeToSuperior = string.Equals(isUpgrade, "Y", StringComparison.OrdinalIgnoreCase);
-                bool isFetchTop1SeqHigherLevelApprover = string.Equals(ZallaRoGuru.GAIA.BPM.Common.BPMCM.BPMCM.BPMMiscEntry.IsFetchTop1SeqHigherLevelApprover, "Y", StringComparison.OrdinalIgnoreCase);
+                bool isFetchTop1SeqHigherLevelApprover = string.Equals(SydaDor.GAIA.BPM.Common.BPMCM.BPMCM.BPMMiscEntry.IsFetchTop1SeqHigherLevelApprover, "Y", StringComparison.OrdinalIgnoreCase);
 
                 // The level range is inclusive on both ends. For example, from 1 to 3 keeps levels
                 // 1, 2 and 3. A reversed range or a negative start is treated as a configuration
@@ -255,7 +255,7 @@ namespace Zallaro.Flower.Participant.ParticipantModel
                                 {
                                     applyerprojectApproveListModel = new AmProjectApproveListModel
                                     {
-                                        Id = ZallaRoGuru.GAIA.IdHelper.New(),
+                                        Id = SydaDor.GAIA.IdHelper.New(),
                                         ApproverType = ProjectApproverType.Member.ToString(),
                                         ObjectId = applyer,
                                         ProjectId = projectId,

@@ -4,9 +4,9 @@ using System.Data;
 using Zallaro.Flower.FormEngine.CommonBase;
 using Zallaro.Flower.SystemFramework;
 using Zallaro.Flower.UtilityShell;
-using ZallaRoGuru.GAIA.BPM.Common;
-using ZallaRoGuru.GAIA.BPM.Common.Enums;
-using ZallaRoGuru.GAIA.BPM.Common.Utility;
+using SydaDor.GAIA.BPM.Common;
+using SydaDor.GAIA.BPM.Common.Enums;
+using SydaDor.GAIA.BPM.Common.Utility;
 
 
 namespace Zallaro.Flower.FormEngine.DataAccess

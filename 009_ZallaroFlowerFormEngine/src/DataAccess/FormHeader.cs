@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using Zallaro.Flower.FormEngine.CommonBase;
 using Zallaro.Flower.SystemFramework;
-using ZallaRoGuru.GAIA.BPM.Common.Utility;
+using SydaDor.GAIA.BPM.Common.Utility;
 
 namespace Zallaro.Flower.FormEngine.DataAccess
 {
@@ -311,7 +311,7 @@ namespace Zallaro.Flower.FormEngine.DataAccess
 			m_formStatus = FMFormStatus.NOT_COMPLETE;//inital status
 			// The number from the data layer replaces the current one, so the header then refers
 			// to the new row.
-			m_formNo = m_formHeaderDal.CreateForm(m_formKind , m_formStatus , m_formApplyer , m_formFiller , m_priority, ZallaRoGuru.GAIA.SystemTime.Now() , m_muid, m_businessCode);//生成表单
+			m_formNo = m_formHeaderDal.CreateForm(m_formKind , m_formStatus , m_formApplyer , m_formFiller , m_priority, SydaDor.GAIA.SystemTime.Now() , m_muid, m_businessCode);//生成表单
 			return m_formNo;
 		}
 

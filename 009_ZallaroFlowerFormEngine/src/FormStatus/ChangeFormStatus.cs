@@ -3,10 +3,10 @@ using System.Reflection;
 using Zallaro.Flower.FormEngine.CommonBase;
 using Zallaro.Flower.FormEngine.DataAccess;
 
-using ZallaRoGuru.GAIA.BPM.Domain.Interface;
-using ZallaRoGuru.GAIA.BPM.DomainCore;
-using ZallaRoGuru.GAIA.BPM.Common.Enums;
-using ZallaRoGuru.GAIA.BPM.FormInterface;
+using SydaDor.GAIA.BPM.Domain.Interface;
+using SydaDor.GAIA.BPM.DomainCore;
+using SydaDor.GAIA.BPM.Common.Enums;
+using SydaDor.GAIA.BPM.FormInterface;
 
 namespace Zallaro.Flower.FormEngine.FormStatus
 {

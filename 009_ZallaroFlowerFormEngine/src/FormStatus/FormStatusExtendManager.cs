@@ -2,17 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using ZallaRoGuru.GAIA;
-using ZallaRoGuru.GAIA.BPM.Domain;
-using ZallaRoGuru.GAIA.BPM.Domain.Interface;
-using ZallaRoGuru.GAIA.BPM.Entity;
-using ZallaRoGuru.GAIA.BPM.Common.Utility;
-using ZallaRoGuru.GAIA.BPM.Common.Enums;
-using ZallaRoGuru.GAIA.Infrastructure;
+using SydaDor.GAIA;
+using SydaDor.GAIA.BPM.Domain;
+using SydaDor.GAIA.BPM.Domain.Interface;
+using SydaDor.GAIA.BPM.Entity;
+using SydaDor.GAIA.BPM.Common.Utility;
+using SydaDor.GAIA.BPM.Common.Enums;
+using SydaDor.GAIA.Infrastructure;
 
 using System.Data.SqlClient;
-using ZallaRoGuru.GAIA.Core;
-using ZallaRoGuru.GAIA.BPM.DomainCore;
+using SydaDor.GAIA.Core;
+using SydaDor.GAIA.BPM.DomainCore;
 
 using Zallaro.Flower.FormEngine.CommonBase;
 using FMFormStatus = Zallaro.Flower.FormEngine.CommonBase.FMFormStatus;

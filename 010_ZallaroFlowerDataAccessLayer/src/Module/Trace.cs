@@ -1,10 +1,10 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using ZallaRoGuru.GAIA;
-using ZallaRoGuru.GAIA.Schema;
-using ZallaRoGuru.GAIA.OCP.StoreProcedure;
-using ZallaRoGuru.GAIA.Infrastructure.Exceptions;
+using SydaDor.GAIA;
+using SydaDor.GAIA.Schema;
+using SydaDor.GAIA.OCP.StoreProcedure;
+using SydaDor.GAIA.Infrastructure.Exceptions;
 using Zallaro.Flower.DBUtility.Database;
 
 namespace Zallaro.Flower.DataAccessLayer.Module
