@@ -2,9 +2,6 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using SydaDor.GAIA;
-using SydaDor.GAIA.Schema;
-using SydaDor.GAIA.OCP.StoreProcedure;
-using SydaDor.GAIA.Infrastructure.Exceptions;
 using Zallaro.Flower.DBUtility.Database;
 
 namespace Zallaro.Flower.DataAccessLayer.Module
@@ -183,7 +180,7 @@ namespace Zallaro.Flower.DataAccessLayer.Module
             // The output value is only readable after ExecuteStoreProcedure returns. This method
             // falls back to zero when it is absent. GetApprove_List and GetCopyTo_List cast it
             // directly with no such check.
-            if (parameters[3] == null || parameters[3].Value == null)
+            if (parameters[3] == null || parameters[3].Value == null || parameters[3].Value == DBNull.Value)
             {
                 totalCount = 0;
             }
@@ -209,7 +206,7 @@ namespace Zallaro.Flower.DataAccessLayer.Module
             formStatus = formStatus.ResumeSingleQuotation().ToSqlListString();
             appStatus = appStatus.ResumeSingleQuotation().ToSqlListString();
 
-            SqlParameter[] parameters = new SqlParameter[20];
+            SqlParameter[] parameters = new SqlParameter[21];
 
             parameters[0] = new SqlParameter();
             parameters[0].ParameterName = "@p_strEmpId";
@@ -343,6 +340,12 @@ namespace Zallaro.Flower.DataAccessLayer.Module
             parameters[19].Direction = ParameterDirection.Input;
             parameters[19].SqlDbType = SqlDbType.NVarChar;
             parameters[19].Value = subject;
+
+            parameters[20] = new SqlParameter();
+            parameters[20].ParameterName = "@p_strAppStatus";
+            parameters[20].Direction = ParameterDirection.Input;
+            parameters[20].SqlDbType = SqlDbType.NVarChar;
+            parameters[20].Value = appStatus;
 
             Connection Conn = new Connection();
             // The approve list uses its own procedure with approve-date filters in place of

@@ -57,7 +57,7 @@ namespace Zallaro.Flower.DataAccessLayer.Services
 
             //Get data source information from kernal connection
             System.Data.SqlClient.SqlConnection sqlSourceConnection = kernalConnection.GetConnection();
-            Server sourceServer = new Server(new ServerConnection(sqlSourceConnection));
+            Server sourceServer = new Server(new ServerConnection(new Microsoft.Data.SqlClient.SqlConnection(kernalConnection.GetConnectionString())));
             // The SMO database is looked up by the name of the database the connection is
             // currently using.
             Microsoft.SqlServer.Management.Smo.Database sourceDb = sourceServer.Databases[sqlSourceConnection.Database];
@@ -68,7 +68,7 @@ namespace Zallaro.Flower.DataAccessLayer.Services
 
             //Get data target information from history connection
             System.Data.SqlClient.SqlConnection sqlTargetConnection = historyConnection.GetConnection();
-            Server targetServer= new Server(new ServerConnection(sqlTargetConnection));
+            Server targetServer= new Server(new ServerConnection(new Microsoft.Data.SqlClient.SqlConnection(historyConnection.GetConnectionString())));
             Microsoft.SqlServer.Management.Smo.Database targetDb = targetServer.Databases[sqlTargetConnection.Database];
 
             this.m_TargetDefaultSchema = targetDb.DefaultSchema;
@@ -292,16 +292,19 @@ GetSourceTableName("fm_form_header"), GetSourceTableName("fm_form_list"));
 
                         //Set identity
                         string beginIdentity = "";
+                        string endIdentity = "";
 
                         string databaseTable = aTable[1].ToString();
 
                         string columns = aTable[2].ToString();
 
                         // Index 5 holds the identity flag set by AddTableToForm. It allows
-                        // explicit identity values to be inserted into the history table.
+                        // explicit identity values to be inserted into the history table, and is
+                        // turned off again after the insert.
                         if ((bool)aTable[5])
                         {
-                            beginIdentity = " set identity_insert " + databaseTable + " on;";
+                            beginIdentity = " set identity_insert " + GetTargetTableName(databaseTable, false) + " on;";
+                            endIdentity = " set identity_insert " + GetTargetTableName(databaseTable, false) + " off;";
                         }
                         else
                         {
@@ -309,15 +312,15 @@ GetSourceTableName("fm_form_header"), GetSourceTableName("fm_form_list"));
                         }
 
                         //Delete data from kernel database if success,insert into history database
-                        script.AppendFormat(@"{0} insert into {1}({2}) select {2} from {4} {3};delete {4} {3};{0}",
+                        script.AppendFormat(@"{0} insert into {1}({2}) select {2} from {4} {3};delete {4} {3};{5}",
                                     beginIdentity, GetTargetTableName(databaseTable, true),
                                     columns, sqlCondition,
-                                    GetSourceTableName(databaseTable));
+                                    GetSourceTableName(databaseTable), endIdentity);
 
                         //Update backup service 
                         if (j == tables.Count - 1)
                         {
-                            script.AppendFormat(@"{0} update {3} set is_backup={1} {2};", beginIdentity,
+                            script.AppendFormat(@"{0} update {3} set is_backup={1} {2};", string.Empty,
                                 m_BachCount.ToString(), conditionHeader, GetSourceTableName("backup_service_record"));
                         }
                     }
@@ -337,7 +340,10 @@ GetSourceTableName("fm_form_header"), GetSourceTableName("fm_form_list"));
 
                     // The whole batch runs as one transaction. A failure stops the loop, goes to
                     // the catch block, and leaves earlier batches committed.
-                    kernalConnection.ExecuteTransactionQuery(script.ToString());
+                    if (!kernalConnection.ExecuteTransactionQuery(script.ToString()))
+                    {
+                        throw new Exception("Backup batch failed: " + script);
+                    }
 
                     tables = GetTableRecordCount(formKind, tables, DatabaseType.BACKUP_HISTORY, conditionTableCountHistory.ToString());
 
@@ -517,8 +523,8 @@ GetSourceTableName("fm_form_header"), GetSourceTableName("fm_form_list"));
                     {
                         // The column is added as nullable, so rows already in history need no
                         // default value.
-                        script.AppendFormat("alter table {0} add {1} {2} null \n ",
-                            databaseTable, columnName, columnType);
+                        script.AppendFormat("alter table {0} add {1} {2} {3} null \n ",
+                            databaseTable, columnName, columnType, columnLength == "0" ? "" : "(" + columnLength + ")");
                     }
 
                     //Alter column type
@@ -746,7 +752,7 @@ GetSourceTableName("fm_form_header"), GetSourceTableName("fm_form_list"));
                 bool hasIdentity = false;
                 // ident_seed returns NULL for a table without an identity column, so a non-null
                 // value marks the table as having one.
-                DataSet ds = historyConnection.ExecuteQuery("select ident_seed('[" + GetTargetTableName(tableName, false) + "]')");
+                DataSet ds = historyConnection.ExecuteQuery("select ident_seed('" + GetTargetTableName(tableName, false) + "')");
 
                 if (ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0
                     && ds.Tables[0].Rows[0][0] != System.DBNull.Value)

@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 
-namespace Zallaro.Flower.DataAccessLayer.Utility
+namespace Zallaro.Flower.UtilityShell
 {
 	public class TableFieldsHelper
 	{
