@@ -252,12 +252,12 @@ namespace Zallaro.Flower.FormEngine
                 param.Approver = formApprove.ApproveEmpId;
 
                 var subflowInterface = SubflowFactory.Create(formApprove.FormKind, true);
-                if (subflowInterface.CheckWaitJoinConditionByMain(param, null, true, RelativeStatusType.INPROCESS, true))
+                if (subflowInterface.CheckWaitJoinConditionByMain(param, null, true, RelativeStatusType.All, true))
                 {
-                    // When the join condition is met, the flow ends by throwing an exception whose
-                    // message is the CLOSED status text. Callers must catch it and treat it as a
-                    // close, not as an error.
-                    throw new System.Exception(FormStatusType.CLOSED.ToString());
+                    // While the sub-flows' join is still pending, the main flow pauses by throwing
+                    // an exception whose message is the ActiveRecord status text. Callers must
+                    // catch it and treat it as a pause, not as an error.
+                    throw new System.Exception(FormStatusType.ActiveRecord.ToString());
                 }
             }
             return isSuccess;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Data;
 
 using Zallaro.Flower.SystemFramework;
+using Table = Zallaro.Flower.SystemFramework.Table;
 using Zallaro.Flower.UtilityShell;
 using Zallaro.Flower.FormEngine.DataAccess;
 using Zallaro.Flower.FormEngine.CommonBase;
@@ -647,9 +648,9 @@ namespace Zallaro.Flower.FormEngine
         /// <returns></returns>
         public bool InitializeFormApprove(InitFormApproveType p_initFormApproveType)
         {
-            // Normal deletes every stored approver and returns without reloading, so the in-memory
+            // DeleteFormApprove deletes every stored approver and returns without reloading, so the in-memory
             // list keeps its old contents.
-            if (InitFormApproveType.Normal == p_initFormApproveType)
+            if (InitFormApproveType.DeleteFormApprove == p_initFormApproveType)
             {
                 return DeleteFormApprove();
             }

@@ -242,7 +242,7 @@ namespace Zallaro.Flower.FormEngine
             if (!this.CheckExistsApprover())
             {           
                 // When the form needs no approver, a waiting join sub-flow may hold the form at
-                // WAITING_APPROVE and return true. Otherwise "AP" is thrown and the caller must
+                // ActiveRecord (paused) and return true. Otherwise "AP" is thrown and the caller must
                 // treat it as completion. When approvers are required but none exist, "NoApprover"
                 // is thrown.
                 if (!m_objFormHeader.CheckNeedApprover())
@@ -256,13 +256,13 @@ namespace Zallaro.Flower.FormEngine
                         spm.FormNo = p_intFormNo;
 
                         SydaDor.GAIA.BPM.FormInterface.ISubflow subFlow= SubflowFactory.Create(spm.FormKind, true);
-                        cancelSendFormOnNeedSubFlowPause = subFlow.CheckWaitJoinConditionByMain(spm,SydaDor.GAIA.BPM.Common.Enums.FormStatusType.WAITING_PROCESS.ToString(),
-                            false, SydaDor.GAIA.BPM.FormInterface.RelativeStatusType.Successed,false);
+                        cancelSendFormOnNeedSubFlowPause = subFlow.CheckWaitJoinConditionByMain(spm,SydaDor.GAIA.BPM.Common.Enums.FormStatusType.Waiting.ToString(),
+                            false, SydaDor.GAIA.BPM.FormInterface.RelativeStatusType.Continue,false);
                     }
 
                     if (cancelSendFormOnNeedSubFlowPause)
                     {
-                        m_fmFormHeader.ChangeFormStatus(p_strFormKind, p_intFormNo, SydaDor.GAIA.BPM.Common.Enums.FormStatusType.WAITING_APPROVE.ToString());
+                        m_fmFormHeader.ChangeFormStatus(p_strFormKind, p_intFormNo, SydaDor.GAIA.BPM.Common.Enums.FormStatusType.ActiveRecord.ToString());
                         return true;
                     }
 
@@ -1498,10 +1498,10 @@ namespace Zallaro.Flower.FormEngine
                     // phase. Any other result leaves the remaining voters open and adds no result
                     // record.
                     pVI.VoteApprove(currentFormApprove);
-                    if (pVI.Approve_VoteResult == Zallaro.Flower.Model.VoteResult.pass
-                        || pVI.Approve_VoteResult == Zallaro.Flower.Model.VoteResult.unpass)
+                    if (pVI.Approve_VoteResult == Zallaro.Flower.Model.VoteResult.TRUE
+                        || pVI.Approve_VoteResult == Zallaro.Flower.Model.VoteResult.FALSE)
                     {
-                        appValue = pVI.Approve_VoteResult == Zallaro.Flower.Model.VoteResult.pass ? "Y" : "N";
+                        appValue = pVI.Approve_VoteResult == Zallaro.Flower.Model.VoteResult.TRUE ? "Y" : "N";
                         voteResultAppSerial = pVI.VoteResultAppSerial;
                         isRecord = true;
                     }
@@ -3237,14 +3237,14 @@ namespace Zallaro.Flower.FormEngine
                         {
                             if (isValidValue)
                             {
-                                bool IsPause = subFlow.CheckWaitJoinConditionByMain(spm, null, false, SydaDor.GAIA.BPM.FormInterface.RelativeStatusType.Successed, false);
+                                bool IsPause = subFlow.CheckWaitJoinConditionByMain(spm, null, false, SydaDor.GAIA.BPM.FormInterface.RelativeStatusType.Continue, false);
                                 if (IsPause)
                                 {
-                                    // The thrown message is the WAITING_APPROVE status name.
+                                    // The thrown message is the ActiveRecord status name.
                                     // Callers up the stack, such as the active manager, catch it
                                     // to pause the main flow. Do not change the text or turn it
                                     // into a return value without updating those callers.
-                                    throw new Exception(SydaDor.GAIA.BPM.Common.Enums.FormStatusType.WAITING_APPROVE.ToString());//Return to Activemanager.
+                                    throw new Exception(SydaDor.GAIA.BPM.Common.Enums.FormStatusType.ActiveRecord.ToString());//Return to Activemanager.
                                 }
                             }
                         }

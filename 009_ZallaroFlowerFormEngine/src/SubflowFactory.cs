@@ -67,7 +67,7 @@ namespace Zallaro.Flower.FormEngine
                 {
                     // Load or cast failures are logged and swallowed; the caller then receives
                     // null.
-                    BPMLogHelper.Error(BPMSubModule.FORMENGINE, typeof(SubflowFactory).FullName, string.Empty, ex.ToString());
+                    BPMLogHelper.Error(BPMSubModule.FormEngine, typeof(SubflowFactory).FullName, string.Empty, ex.ToString());
                 }
             }
 

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Data;
 using Zallaro.Flower.FormEngine.CommonBase;
 using Zallaro.Flower.SystemFramework;
+using Table = Zallaro.Flower.SystemFramework.Table;
 using Zallaro.Flower.UtilityShell;
 using SydaDor.GAIA.BPM.Common;
 using SydaDor.GAIA.BPM.Common.Enums;

@@ -233,14 +233,14 @@ namespace Zallaro.Flower.FormEngine.FormStatus
                         var subflowInterface = SubflowFactory.Create(m_objFormHeader.FormKind, true);
                         // With no subflow join configured, canFinish stays false and the form
                         // always becomes ACCOMPLISH_PROCESS.
-                        canFinish = subflowInterface.CheckWaitJoinConditionByMain(param, null, false, RelativeStatusType.INPROCESS, false);
+                        canFinish = subflowInterface.CheckWaitJoinConditionByMain(param, null, false, RelativeStatusType.All, false);
                     }
 
                     if (canFinish)
                     {
-                        // The CLOSED change goes straight to storage and does not update
+                        // The pause (ActiveRecord) goes straight to storage and does not update
                         // m_objFormHeader.FormStatus, and no event is raised.
-                        m_fmFormHeader.ChangeFormStatus(m_objFormHeader.FormKind, m_objFormHeader.FormNo, FormStatusType.CLOSED.ToString());
+                        m_fmFormHeader.ChangeFormStatus(m_objFormHeader.FormKind, m_objFormHeader.FormNo, FormStatusType.ActiveRecord.ToString());
                     }
                     else
                     {
