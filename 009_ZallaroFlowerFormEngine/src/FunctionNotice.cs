@@ -47,8 +47,8 @@ namespace Zallaro.Flower.FormEngine
             }
             Zallaro.Flower.DataAccessLayer.Engine.Info info = new Info();
             // The account goes in the position that FunctionMailSend fills with the administrator
-            // mail. The account argument is checked above but not passed on.
-            info.AddMailTask(p_strFormKind, p_intFormNo, p_strFormApproveID, p_strMailType, p_strEmpID, "", p_strMailSubject, p_strMailContent, "", "", "MAIL", null);
+            // mail.
+            info.AddMailTask(p_strFormKind, p_intFormNo, p_strFormApproveID, p_strMailType, p_strEmpID, p_strMailAccount, p_strMailSubject, p_strMailContent, "", "", "MAIL", null);
             return true;
         }
     }

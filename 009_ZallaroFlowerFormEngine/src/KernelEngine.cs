@@ -439,11 +439,10 @@ namespace Zallaro.Flower.FormEngine
             FormPhase formPhase = this.m_listFormPhase.GetFormPhaseById(tempPhaseId);
             // Vote phases store N as NP, so a single vote against does not count as a rejection.
             // The vote outcome is decided by PhaseVote instead.
+            // The flag lives on the engine instance, so it is set afresh for every approval.
+            this.m_isVotePhase = false;
             if (formPhase != null && formPhase.Completetype == PhaseAttribute.VOTE_COMPLETE)
             {
-                // This flag lives on the engine instance and is never reset in ApproveForm. A
-                // second approval on the same instance after a vote phase still follows the vote
-                // path.
                 this.m_isVotePhase = true;
                 if (curFormApprove.ApproveValue == "N")
                 {
@@ -1279,7 +1278,7 @@ namespace Zallaro.Flower.FormEngine
                     {
                         baseFormApprove.ApproveStatus = "W";
                         baseFormApprove.ApproveValue = "";
-                        baseFormApprove.ApproveActor = null;
+                        baseFormApprove.ApproveActor = "";
                         baseFormApprove.ApproveContent = "";
                         string[] strArrColumn = { FM_Form_Approve.APP_STATUS, FM_Form_Approve.APP_VALUE, FM_Form_Approve.APP_ACTOR, FM_Form_Approve.APP_CONTENT };
                         baseFormApprove.SynchronizationToDB(strArrColumn);

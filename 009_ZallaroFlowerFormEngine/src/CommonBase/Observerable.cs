@@ -28,12 +28,10 @@ namespace Zallaro.Flower.FormEngine.CommonBase
         /// <param name="p_iObserver">观察者接口</param>
         public void AddObserver(IObserver p_iObserver)
         {
-            // A second observer whose ToString() matches an existing key is silently ignored.
+            // A second observer whose ToString() matches an existing key replaces the earlier one,
+            // so a re-initialised engine notifies the objects it has just loaded.
             string observerKey = p_iObserver.ToString();
-            if(!this.m_ListObserver.ContainsKey(observerKey))
-			{
-                m_ListObserver.Add(observerKey, p_iObserver);
-			}
+            m_ListObserver[observerKey] = p_iObserver;
 		}
 
         /// <summary>

@@ -115,15 +115,17 @@ namespace Zallaro.Flower.FormEngine.FormStatus
 
                 DynamicInvoke.InvokeApplicationAction(actAdmin, intFormNo, actParams, "AfterSaveAction", true, out actOutputs, "");
 
-                // Each output row is expected as an object array whose first element is a message;
-                // a null first element makes ToString throw.
+                // A handler that returns false gives an object array whose first element is its
+                // message (a null one makes ToString throw); a load or call failure gives the
+                // error text itself.
                 if (actOutputs.Count > 0)
                 {
-                    foreach (object[] output in actOutputs)
+                    foreach (object output in actOutputs)
                     {
-                        if (!string.IsNullOrWhiteSpace(output[0].ToString()))
+                        object message = output is object[] ? ((object[])output)[0] : output;
+                        if (!string.IsNullOrWhiteSpace(message.ToString()))
                         {
-                            msg += output[0].ToString();
+                            msg += message.ToString();
                         }
                     }
                 }
