@@ -456,12 +456,14 @@ namespace Zallaro.Flower.Facade
 
             //當表單啟動時
             object[] parameterArray = new object[3] { p_strFormKind, p_intFormNo, string.Empty };
-            string beforeAppliedActionMessage;
+            ArrayList beforeAppliedActionOutputs;
             //app的启动的第一段client端
-            int invokeResult = SystemFacade.InvokeApplication(p_strFormKind, p_intFormNo, parameterArray, "BeforeAppliedAction", out beforeAppliedActionMessage, string.Empty);
-            if (invokeResult == 0)
+            int invokeResult = SystemFacade.InvokeApplication(p_strFormKind, p_intFormNo, parameterArray, "BeforeAppliedAction", out beforeAppliedActionOutputs, string.Empty);
+            // A handler that returns false reports (message, false) and vetoes the start, as for
+            // BeforeApproveAction; a handler that fails reports its error text.
+            if (invokeResult == 0 || beforeAppliedActionOutputs.OfType<object[]>().Any(p => !(bool)p[1]))
             {
-                resultMessage = beforeAppliedActionMessage;
+                resultMessage = string.Join(Environment.NewLine, beforeAppliedActionOutputs.Cast<object>().Select(p => p is object[] ? ((object[])p)[0] : p));
                 return false;
             }
 
@@ -516,6 +518,7 @@ namespace Zallaro.Flower.Facade
                 if (!result)
                 {
                     resultMessage = ResHelper.Localize("operation failed", 79); // 操作失敗!
+                    return false;
                 }
             }
             return true;
@@ -597,7 +600,7 @@ namespace Zallaro.Flower.Facade
                 }
                 else
                 {
-                    LocalDataStoreSlot frmSlot = Thread.GetNamedDataSlot("Form_Approve_ID");
+                    LocalDataStoreSlot frmSlot = Thread.GetNamedDataSlot("Form_Approve_Id");
                     object obj = Thread.GetData(frmSlot);
                     if (obj != null)
                     {
@@ -958,6 +961,7 @@ namespace Zallaro.Flower.Facade
                     ISubflow subflow = SubflowFactory.Create(p_strFormKind, true);
                     subflow.JoinSubflow(subflowParam);
                 }
+                _bResult = true;
                 return _bResult;
             }
             catch
@@ -1009,14 +1013,14 @@ namespace Zallaro.Flower.Facade
             {
                 foreach (string stemp in p_strFormApproveID.Split(';'))
                 {
-                    if (CheckGlobalWork(p_strFormApproveID))
+                    if (CheckGlobalWork(stemp))
                     {
                         p_url = GlobalGetSystemInformation(strSite, "REBOUND_SERVICE");
                         if (string.IsNullOrWhiteSpace(p_url))
                         {
                             p_result = string.Format(
                                 "{0} Call GlobalWorkRebound failed: Can not find the web service path of site: {1}, parameters:{2}",
-                                DateTime.Now, strSite, p_strFormApproveID);
+                                DateTime.Now, strSite, stemp);
                             BPMLogHelper.Error(BPMSubModule.FormHelper, typeof(EngineFacade).ToString(), IdHelper.New(),
                                 p_result);
                             throw new Exception(p_result);
@@ -1029,13 +1033,13 @@ namespace Zallaro.Flower.Facade
                             string sourceSiteCode = SydaDor.GAIA.CCM.Current.MiscEntry.SiteCode;
                             Zallaro.Flower.Facade.GlobalWS.GlobalWS ws = new Zallaro.Flower.Facade.GlobalWS.GlobalWS();
                             ws.Url = p_url;
-                            result = ws.UpdateGlobalWork(p_strFormApproveID, sourceSiteCode);
+                            result = ws.UpdateGlobalWork(stemp, sourceSiteCode);
                         }
                         catch (Exception exError)
                         {
                             p_result = string.Format(
                                 "{0} Call GlobalWorkRebound failed: site: {1}, parameters:{2}. {3}",
-                                DateTime.Now, strSite, p_strFormApproveID, exError.ToString());
+                                DateTime.Now, strSite, stemp, exError.ToString());
                             BPMLogHelper.Error(BPMSubModule.FormHelper, typeof(EngineFacade).ToString(), IdHelper.New(),
                                 p_result);
                             throw;
@@ -1045,12 +1049,15 @@ namespace Zallaro.Flower.Facade
                         {
                             p_result = string.Format(
                                 "{0} Call GlobalWorkRebound successfully: site:{1}, parameters:{2}",
-                                DateTime.Now, strSite, p_strFormApproveID);
+                                DateTime.Now, strSite, stemp);
                             BPMLogHelper.Info(BPMSubModule.FormHelper, typeof(EngineFacade).ToString(), IdHelper.New(),
                                 p_result);
                         }
                         else
                         {
+                            p_result = string.Format(
+                                "{0} Call GlobalWorkRebound failed: site:{1}, parameters:{2}",
+                                DateTime.Now, strSite, stemp);
                             BPMLogHelper.Error(BPMSubModule.FormHelper, typeof(EngineFacade).ToString(), IdHelper.New(),
                                 p_result);
                             throw new Exception(p_result);

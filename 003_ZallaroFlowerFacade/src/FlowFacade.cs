@@ -468,6 +468,10 @@ SELECT @version = ISNULL(VERSION, '1.0') FROM gbpm.FM_FORM_LIST WHERE FORM_KIND 
 ");
 	            }
 
+	            // The target's rows are deleted before the re-insert, as in the Oracle body.
+	            strBuilder.AppendFormat(@"
+DELETE FROM {0} {1};", tableName, condition);
+
 	            DataSet insertSql = new DataSet();
 	            if (string.Equals(tableName, "gbpm.FM_APPROVE_LIST_FIELD", StringComparison.OrdinalIgnoreCase))
 	            {

@@ -85,33 +85,19 @@ namespace Zallaro.Flower.Facade
             int t = DynamicInvoke.InvokeApplicationAction(p_strFormKind, p_intFormNo, p_objParameters, p_strInterfaceActionName, true, out arrOutParas, p_strActionDescription);
             if (arrOutParas != null && arrOutParas.Count > 0)
             {
-                // Before-approve actions report each message as an object array whose first
-                // element is the text; every other action type reports plain strings. Mixing the
-                // shapes throws InvalidCastException.
-                if (p_strInterfaceActionName.Equals(ActionExecTimeEnum.BeforeApproveAction.ToString(), StringComparison.OrdinalIgnoreCase))
+                // A handler that returns false (for the before-approve, before-applied and
+                // after-save actions) reports an object array whose first element is the text; a
+                // failed handler reports the error text itself.
+                foreach (var item in arrOutParas)
                 {
-                    foreach (var item in arrOutParas)
+                    object _obj = item is object[] ? ((object[])item)[0] : item;
+                    // A null first element would throw here because ToString is called before
+                    // the emptiness check.
+                    if (!string.IsNullOrWhiteSpace(_obj.ToString()))
                     {
-                        object[] _obj = (object[])item;
-                        // A null first element would throw here because ToString is called before
-                        // the emptiness check.
-                        if (!string.IsNullOrWhiteSpace(_obj[0].ToString()))
-                        {
-                            // Each non-blank message goes on its own line, so two messages give
-                            // "a\r\nb\r\n" with a trailing line break.
-                            strMsg.AppendLine(_obj[0].ToString());
-                        }
-                    }
-                }
-                else
-                {
-                    foreach (var item in arrOutParas)
-                    {
-                        string _obj = (string)item;
-                        if (!string.IsNullOrWhiteSpace(_obj))
-                        {
-                            strMsg.AppendLine(_obj);
-                        }
+                        // Each non-blank message goes on its own line, so two messages give
+                        // "a\r\nb\r\n" with a trailing line break.
+                        strMsg.AppendLine(_obj.ToString());
                     }
                 }
 

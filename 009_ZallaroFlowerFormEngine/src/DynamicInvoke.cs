@@ -385,10 +385,11 @@ namespace Zallaro.Flower.FormEngine
                 var res = (bool)m.Invoke(o, objParameters);
                 if (res == false)
                 {
-                    // For these two actions, a false result adds a pair to arrOutParas: the last
+                    // For these actions, a false result adds a pair to arrOutParas: the last
                     // parameter together with false. For other actions a false result leaves no
                     // trace.
-                    if (string.Equals(actionName, "BeforeApproveAction", StringComparison.OrdinalIgnoreCase) || string.Equals(actionName, "AfterSaveAction", StringComparison.OrdinalIgnoreCase))
+                    if (string.Equals(actionName, "BeforeApproveAction", StringComparison.OrdinalIgnoreCase) || string.Equals(actionName, "AfterSaveAction", StringComparison.OrdinalIgnoreCase)
+                        || string.Equals(actionName, "BeforeAppliedAction", StringComparison.OrdinalIgnoreCase))
                     {
                         // Last() throws if objParameters is empty, so these actions need at least
                         // one parameter.

@@ -94,11 +94,6 @@ namespace SydaDor.GAIA.BPM.Common.Enums
         SubToMaster
     }
 
-    public enum ActionExecTimeEnum
-    {
-        BeforeApproveAction
-    }
-
     /// <summary>PROJECT: the applicant's own approver list; WHOLE_PROJECT: the project's list.</summary>
     public enum ParticipantApproveBaseType
     {
