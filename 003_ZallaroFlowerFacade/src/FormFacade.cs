@@ -14,7 +14,7 @@ using SydaDor.GAIA.Core.BPMService.BpmHelfObject;
 using SydaDor.GAIA.Infrastructure;
 using SydaDor.GAIA.Core.BPMService.Extensions;
 using SydaDor.GAIA.Core.BPM.GaiaSystem.FmGaiafunctionTableFields;
-using Microsoft.Practices.Unity;
+using Unity;
 using Zallaro.Flower.DataAccessLayer.Engine;
 using Zallaro.Flower.DataRepositor.Interface;
 using Zallaro.Flower.Facade.Interface;

@@ -35,7 +35,7 @@ namespace Zallaro.Flower.Facade
 		/// Lets callers pick the database kind; the default constructor uses the data layer's own
 		/// default.
 		/// </summary>
-		public InfoFacade(Database.DatabaseType databaseType)
+		public InfoFacade(Zallaro.Flower.DBUtility.Database.DatabaseType databaseType)
 		{
 			m_InfoDal = new DataAccessLayer.Engine.Info(databaseType);
 		}

@@ -31,10 +31,9 @@ namespace Zallaro.Flower.Facade
            string formKind, int? formNo, DateTime? dateFrom, DateTime? dateTo, string isShowCurrentApprover, string sortField, string sortDirection, string formStatus,
            string cultureCode, string system, bool isWebPart, string webPartId = null, string siteCode = null, string subject = null)
         {
-            // The out parameter must be assigned before it can be passed by ref; the data layer
-            // overwrites it with the real count.
+            // Assigned first; the data layer overwrites it with the real count.
             totalCount = 0;
-            return m_TraceDal.GetApply_List(empId, pageNo, pageSize, ref totalCount, applicantDeptId, applicantId,
+            return m_TraceDal.GetApply_List(empId, pageNo, pageSize, out totalCount, applicantDeptId, applicantId,
            formKind, formNo, dateFrom, dateTo, isShowCurrentApprover, sortField, sortDirection,
            formStatus, cultureCode, system, isWebPart, webPartId, siteCode, subject);
         }
@@ -64,7 +63,7 @@ namespace Zallaro.Flower.Facade
             return m_TraceDal.GetApply_List(p_strEmp_ID,				 //页面搜索过程中的进程创建者
                 p_intPage,           //要显示的页码
                 p_CountOfPage,       //每页显示记录数，
-                ref p_intTotalCount, //查询记录中的总共记录数
+                out p_intTotalCount, //查询记录中的总共记录数
                 p_strApplicantDept,  //进程发起人部门
                 p_strApplicant,      //进程发起人
                 p_strFormKind,       //表单类型
@@ -120,11 +119,11 @@ namespace Zallaro.Flower.Facade
             string sortField, string sortDirection, string formStatus, string cultureCode, string system, bool isWebPart, string webPartId = null,
             string siteCode = null, string subject = null)
         {
-            // Initialised before the by-ref pass, as in the apply list.
+            // Initialised before the out pass, as in the apply list.
             totalCount = 0;
-            // The null in the ninth-from-last position fills a data-layer parameter this facade
+            // The null in the third-from-last position fills a data-layer parameter this facade
             // does not expose; keep the argument order when adding parameters.
-            return m_TraceDal.GetApprove_List(empId, pageNo, pageSize, ref totalCount, applicantDeptId,
+            return m_TraceDal.GetApprove_List(empId, pageNo, pageSize, out totalCount, applicantDeptId,
             applicantId, formKind, formNo, dateFrom, dateTo, isShowCurrentApprover,
             sortField, sortDirection, formStatus, cultureCode, system, isWebPart, webPartId, null, siteCode, subject);
         }
@@ -182,14 +181,14 @@ namespace Zallaro.Flower.Facade
             string p_strLanguageType,   //当前语言
             string subject = null)
         {
-            // The data layer fills the real total through the by-ref argument.
+            // The data layer fills the real total through the out argument.
             p_intTotalCount = 0;
             // The deal-date parameters are handed to the parameters commented as apply dates, so
             // for copied-to forms the date range filters on the handling date.
             return m_TraceDal.GetCopyTo_List(p_strEmp_ID,				 //页面搜索过程中的进程创建者
                           p_intPage,           //要显示的页码
                           p_CountOfPage,       //每页显示记录数，
-                          ref p_intTotalCount, //查询记录中的总共记录数
+                          out p_intTotalCount, //查询记录中的总共记录数
                           p_strApplicantDept,  //进程发起人部门
                           p_strApplicant,      //进程发起人
                           p_strFormKind,       //表单类型

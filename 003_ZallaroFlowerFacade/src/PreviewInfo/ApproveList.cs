@@ -23,7 +23,7 @@ namespace Zallaro.Flower.Facade.PreviewInfo
 		/// <summary>
 		/// Approval history is listed newest first unless the constructor sets another order.
 		/// </summary>
-		protected SerialSort m_SortType = SerialSort.Desc;
+		protected SerialSort m_SortType = SerialSort.Descending;
 
 		/// <summary>
 		/// XSL轉換器
