@@ -10,7 +10,6 @@ using SydaDor.GAIA.BPM.Common.Utility;
 using SydaDor.GAIA.BPM.Domain.Interface;
 using SydaDor.GAIA.BPM.DomainCore;
 using SydaDor.GAIA.BPM.Entity;
-using SydaDor.GAIA.Core;
 using SydaDor.GAIA.Infrastructure;
 using SydaDor.GAIA.Kernel.Entity;
 using SydaDor.GAIA.Kernel.Services.CacheModel;
@@ -228,16 +227,17 @@ namespace Zallaro.Flower.Participant
                     return listApproverReturn;
                 }
                 // Only the first link of a chain has no source list, so it uses the one-argument
-                // overload.
+                // overload. A model that finds nobody may return null (MDField, MDOrg,
+                // MDProjectLevel), which counts as an empty list.
                 if (listApprover == null)
                 {
                     ////不需要上阶段的签核人
-                    listApproverReturn = participantModel.GetApprover(modelDefine);
+                    listApproverReturn = participantModel.GetApprover(modelDefine) ?? new ApproverList();
                 }
                 else
                 {
                     ////需要上阶段的签核人,它是为了以后用一些签核范围控制签核级别的场合所设计的。
-                    listApproverReturn = participantModel.GetApprover(modelDefine, listApprover);
+                    listApproverReturn = participantModel.GetApprover(modelDefine, listApprover) ?? new ApproverList();
                 }
                 // "*" is handled like an empty relation and ends the chain here.
                 if (p_participantUnit.Relation != null && p_participantUnit.Relation != "" && p_participantUnit.Relation != "*")
@@ -281,12 +281,12 @@ namespace Zallaro.Flower.Participant
                     {
                         foreach (StaffCacheModel item in lstEmps)
                         {
-                            // Removes each found id and collapses the doubled separator. E.g.
-                            // "A;B;" with B found becomes "A;;", then "A;", and after the trim
-                            // below, "A".
+                            // Removes each found id with its separator, matching whole ids only
+                            // (E1 leaves E10 alone). E.g. "A;B;" with B found becomes "A;", and
+                            // after the trim below, "A".
                             if (strEmpIds.Contains(item.StaffId))
                             {
-                                strEmpIds = strEmpIds.Replace(item.StaffId, string.Empty).Replace(';'.ToString() + ';'.ToString(), ';'.ToString());
+                                strEmpIds = (';'.ToString() + strEmpIds).Replace(';'.ToString() + item.StaffId + ';'.ToString(), ';'.ToString()).Substring(1);
                             }
                         }
                         strEmpIds = strEmpIds.Substring(0, strEmpIds.Length - 1);

@@ -2405,8 +2405,9 @@ namespace Zallaro.Flower.FMCondition
 				{
 					return null;
 				}
-				// A leading "+" or "-", or one right after another operator, is unary. It is
-				// rewritten as "( 0 op 1 ) *" before the operand, so -5 becomes ( 0 - 1 ) * 5.
+				// A leading "+" or "-", or one right after another operator other than ")", is
+				// unary. It is rewritten as "( 0 op 1 ) *" before the operand, so -5 becomes
+				// ( 0 - 1 ) * 5, while in (A) - 1 the minus stays binary.
 				if(element.CompareTo("+")==0
 					|| element.CompareTo("-")==0)
 				{
@@ -2420,7 +2421,8 @@ namespace Zallaro.Flower.FMCondition
 						vectorStr.Add(")");
 						vectorStr.Add("*");
 					}
-					else if(findReservedKey((string)vectorStr[vectorStr.Count-1])>=0)
+					else if(findReservedKey((string)vectorStr[vectorStr.Count-1])>=0
+						&& findReservedKey((string)vectorStr[vectorStr.Count-1])!=RESERVED_BRACKET_RIGHT)
 					{
 						vectorStr.Add("(");
 						vectorStr.Add("0");

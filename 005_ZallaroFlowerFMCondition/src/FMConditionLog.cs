@@ -1,9 +1,6 @@
 using System;
 
-using Zallaro.Flower.FMConditionService;
-
 using SydaDor.GAIA;
-using SydaDor.GAIA.Core;
 
 using SydaDor.GAIA.Kernel.Entity;
 using SydaDor.GAIA.Kernel.Services;
@@ -25,7 +22,7 @@ namespace Zallaro.Flower.FMCondition
         /// Logs one evaluated sub-condition as a tab-separated line; a null sub-condition writes a
         /// placeholder entry instead of throwing.
         /// </summary>
-        public static void WriteLog(Zallaro.Flower.FMConditionService.SubCondition p_subCondition)
+        public static void WriteLog(SubCondition p_subCondition)
         {
             if (p_subCondition == null)
             {

@@ -64,8 +64,9 @@ namespace Zallaro.Flower.FMCondition
             }
 
             // Identifiers with no matching SubCode are skipped, so they get no value in the final
-            // evaluation.
-            ArrayList l_listVariant = Condition.getVariants(p_strExpress);
+            // evaluation. An expression without identifiers (null from getVariants) is evaluated
+            // as it stands.
+            ArrayList l_listVariant = Condition.getVariants(p_strExpress) ?? new ArrayList();
 
             int l_intVariantsCount = l_listVariant.Count;
             ArrayList l_listParseCondition = new ArrayList();
@@ -93,11 +94,9 @@ namespace Zallaro.Flower.FMCondition
                         }
                         else
                         {
-                            ArrayList l_listLex = Condition.getVariants(l_subCondition.Express);
-                            if (l_listLex == null)
-                            {
-                                continue;
-                            }
+                            // An expression without variables, e.g. 1 == 1 0, is evaluated as it
+                            // stands.
+                            ArrayList l_listLex = Condition.getVariants(l_subCondition.Express) ?? new ArrayList();
                             ArrayList l_listParseSingleCondition = new ArrayList();
 
                             int l_intCondiotionListCount = l_listLex.Count;
@@ -126,8 +125,9 @@ namespace Zallaro.Flower.FMCondition
                             int l_intConditionResult = Condition.getValue(l_subCondition.Express,
                                                                           l_listParseSingleCondition,
                                                                           l_listSingleConditionResult);
-                            // getValue returns 1 for true, 0 for false and -1 for an evaluation
-                            // failure; the last is treated as false.
+                            // getValue returns 1 for true, 0 for false, -1 when undecided and -2
+                            // for a syntax error or failure; the last two are treated as false.
+                            // The substituted expression is absent after most failures.
                             if (l_intConditionResult == 1)
                             {
                                 l_subCondition.ConditionValue = true;
@@ -138,10 +138,10 @@ namespace Zallaro.Flower.FMCondition
                                 l_subCondition.ConditionValue = false;
                                 l_subCondition.ResultExpress = (string)l_listSingleConditionResult[0];
                             }
-                            else if (l_intConditionResult == -1)
+                            else
                             {
                                 l_subCondition.ConditionValue = false;
-                                l_subCondition.ResultExpress = (string)l_listSingleConditionResult[0];
+                                l_subCondition.ResultExpress = l_listSingleConditionResult.Count > 0 ? (string)l_listSingleConditionResult[0] : null;
                             }
                         }
                         FMConditionLog.WriteLog(l_subCondition);
@@ -161,8 +161,8 @@ namespace Zallaro.Flower.FMCondition
                                                                l_listParseCondition,
                                                                l_listCondition2);
 
-            FMConditionLog.WriteLog(p_strExpress, l_intConditionTotalResult, l_listCondition2[0].ToString());
-            // Only a result of exactly 1 counts as true; 0 and -1 both return false.
+            FMConditionLog.WriteLog(p_strExpress, l_intConditionTotalResult, l_listCondition2.Count > 0 ? l_listCondition2[0].ToString() : null);
+            // Only a result of exactly 1 counts as true; 0, -1 and -2 all return false.
             if (l_intConditionTotalResult == 1)
             {
                 return true;

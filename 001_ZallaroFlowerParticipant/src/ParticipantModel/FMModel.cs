@@ -627,7 +627,7 @@ namespace Zallaro.Flower.Participant.ParticipantModel
         {
             string strRelation = "";
             string strCategory = "";
-            this.m_ParticipantModeDal.GetFormRelation(p_strModelDefineId, ref strRelation, ref strCategory);
+            this.m_ParticipantModeDal.GetFormRelation(p_strModelDefineId, out strRelation, out strCategory);
             p_strCategory = strCategory;
             return strRelation;
         }
@@ -757,7 +757,7 @@ namespace Zallaro.Flower.Participant.ParticipantModel
                     string strApproverId = TableFieldsHelper.GetStringValue(sd.Tables, 0, 0, "MANAGER");
                     Approver objApprover = new Approver();
                     objApprover.ApproverId = strApproverId;
-                    if (objApprover.ApproverId != string.Empty)
+                    if (!string.IsNullOrEmpty(objApprover.ApproverId))
                     {
                         list.Add(objApprover);
                     }

@@ -137,7 +137,7 @@ namespace Zallaro.Flower.Participant.ParticipantModel
 					{
 						// An empty result for any source ends the whole call and discards
 						// approvers already gathered from earlier sources.
-						return approverList;
+						return new ApproverList();
 					}
 
 					string levelName = null;

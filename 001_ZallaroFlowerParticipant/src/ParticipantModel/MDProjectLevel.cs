@@ -57,7 +57,7 @@ namespace Zallaro.Flower.Participant.ParticipantModel
 
                 IList sources = LevelSource(tmpSource);
                 int count = sources.Count;
-                ApproverList approverlist = null;
+                ApproverList approverlist = new ApproverList();
                 if (count > 0)
                 {
                     approverlist = new ApproverList();
@@ -71,8 +71,8 @@ namespace Zallaro.Flower.Participant.ParticipantModel
                     }
                 }
 
-                // The source list is null when the form has no such person. The overload below
-                // reads listSource.Count, so it must never receive null here.
+                // The source list is empty when the form has no such person, and the overload below
+                // then finds no approver.
                 approvers = this.GetApprover(modelDefineId, approverlist);
             }
             return approvers;

@@ -61,7 +61,7 @@ namespace Zallaro.Flower.Participant.ParticipantModel
 				strLogContent = String.Format(
 					"<SendPackage Id={0} BeginTime={1}><SendData><![CDATA[{2}]]></SendData></SendPackage>",
 					wsID,
-					SystemTime.Now,
+					SystemTime.Now(),
 					url);
 				BPMLogHelper.Info(BPMSubModule.LOGIC, GetType().FullName, wsID, strLogContent);
 				#endregion 
@@ -81,8 +81,8 @@ namespace Zallaro.Flower.Participant.ParticipantModel
 				strLogContent = String.Format(
 					"<ReceivePackage Id={0} EndTime={1}><ReceiveData><![CDATA[{2}]]></ReceiveData></ReceivePackage>",
 					wsID,
-					SystemTime.Now,
-					url);
+					SystemTime.Now(),
+					approvalList);
 				BPMLogHelper.Info(BPMSubModule.LOGIC, GetType().FullName, wsID, strLogContent);
 				#endregion
 
