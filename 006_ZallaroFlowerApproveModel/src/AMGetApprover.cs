@@ -5,6 +5,8 @@ using Zallaro.Flower.DataAccessLayer.ApproveModel;
 
 namespace Zallaro.Flower.ApproveModel
 {
+	using Model = Zallaro.Flower.DataAccessLayer.ApproveModel.Model;
+
 	/// <summary>
 	/// Turns the approver strings from Model into lists of AMApprover, one entry per approver, in
 	/// the order the string gives them.

@@ -11,7 +11,6 @@ using SydaDor.GAIA.BPM.Common.Enums;
 using SydaDor.GAIA.Infrastructure;
 
 using System.Data.SqlClient;
-using SydaDor.GAIA.Core;
 using SydaDor.GAIA.BPM.DomainCore;
 
 using Zallaro.Flower.FormEngine.CommonBase;
