@@ -60,6 +60,17 @@ namespace SydaDor.GAIA
             }
         }
 
+        public static DataTable QueryProcedure(string procedure, params SqlParameter[] parameters)
+        {
+            using (SqlConnection connection = Open())
+            using (SqlDataAdapter adapter = new SqlDataAdapter(Command(connection, procedure, CommandType.StoredProcedure, parameters)))
+            {
+                DataTable table = new DataTable();
+                adapter.Fill(table);
+                return table;
+            }
+        }
+
         public static int ExecuteProcedure(string procedure, params SqlParameter[] parameters)
         {
             using (SqlConnection connection = Open())
