@@ -40,14 +40,9 @@ namespace Oracle.DataAccess.Client
             get { return m_Parameters; }
         }
 
-        public new OracleParameter CreateParameter()
-        {
-            return new OracleParameter();
-        }
-
         protected override DbParameter CreateDbParameter()
         {
-            return CreateParameter();
+            return new OracleParameter();
         }
 
         public new OracleDataReader ExecuteReader(CommandBehavior behavior)

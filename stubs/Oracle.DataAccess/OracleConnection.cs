@@ -8,6 +8,7 @@ namespace Oracle.DataAccess.Client
 {
     public class OracleConnection : DbConnection
     {
+        /// <summary>For the IBatisNet provider "oracle10.1", which makes its connections by type.</summary>
         public OracleConnection()
         {
         }
@@ -63,14 +64,9 @@ namespace Oracle.DataAccess.Client
             throw new InvalidOperationException("The Oracle connection is not open.");
         }
 
-        public new OracleCommand CreateCommand()
-        {
-            return new OracleCommand(string.Empty, this);
-        }
-
         protected override DbCommand CreateDbCommand()
         {
-            return CreateCommand();
+            return new OracleCommand(string.Empty, this);
         }
     }
 }

@@ -53,12 +53,6 @@ namespace Oracle.DataAccess.Client
             get { return m_Items; }
         }
 
-        public OracleParameter Add(OracleParameter parameter)
-        {
-            m_Items.Add(parameter);
-            return parameter;
-        }
-
         public override int Add(object value)
         {
             m_Items.Add((DbParameter)value);

@@ -69,7 +69,7 @@ namespace Zallaro.Flower.DataRepositor.Batis.ApproveModel
             infoList.Add(whereInfo);
             hashTable.Add("PMRoleEmployeeInfoList", infoList);
             String sqlId = Mapper.GetSqlId("ApproveModel.UpdatePMRoleEmployee");
-            Mapper.Instance().Update(sqlId, info);
+            Mapper.Instance().Update(sqlId, hashTable);
         }
 
         #endregion

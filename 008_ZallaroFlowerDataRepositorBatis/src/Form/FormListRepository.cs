@@ -71,7 +71,7 @@ namespace Zallaro.Flower.DataRepositor.Batis.Form
             infoList.Add(whereInfo);
             hashTable.Add("FormListInfoList", infoList);
             string sqlId = Mapper.GetSqlId("Form.UpdateFormList");
-            Mapper.Instance().Update(sqlId, info);
+            Mapper.Instance().Update(sqlId, hashTable);
         }
 
         #endregion

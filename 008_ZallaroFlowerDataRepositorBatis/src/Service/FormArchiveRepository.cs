@@ -26,8 +26,8 @@ namespace Zallaro.Flower.DataRepositor.Batis.Service
             var parameterDict = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             parameterDict.Add("topCount", topCount.ToString());
             // This is a ready-made row-limit fragment for Oracle, kept next to the plain count
-            // used by other databases. For example, topCount 10 gives "ROWNUM < 10".
-            parameterDict.Add("topCount_Oracle", string.Format("ROWNUM < {0}", topCount.ToString()));
+            // used by other databases. For example, topCount 10 gives "ROWNUM <= 10".
+            parameterDict.Add("topCount_Oracle", string.Format("ROWNUM <= {0}", topCount.ToString()));
             parameterDict.Add("maxFailTimes", maxFailTimes.ToString());
             var SqlId = Mapper.GetSqlId("Service.FormArchive.StackFetchFormArchive");
             var result = Mapper.Instance().QueryForList<Zallaro.Flower.Model.Service.FormArchive.StackFetchFormArchive>(SqlId, parameterDict);

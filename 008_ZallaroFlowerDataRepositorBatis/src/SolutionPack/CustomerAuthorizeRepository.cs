@@ -68,7 +68,7 @@ namespace Zallaro.Flower.DataRepositor.Batis.SolutionPack
             list.Add(whereInfo);
             ht.Add("CustomerAuthorizeInfoList", list);
             string sqlmap = DBUtility.Database.Mapper.GetSqlId("SolutionPack.UpdateCustomerAuthorize");
-            DBUtility.Database.Mapper.Instance().Update(sqlmap, info);
+            DBUtility.Database.Mapper.Instance().Update(sqlmap, ht);
         }
         public IList<CustomerAuthorizeInfo> SelectForEmployee(CustomerAuthorizeInfo info)
         {
