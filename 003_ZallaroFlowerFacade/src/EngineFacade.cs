@@ -26,7 +26,6 @@ using SydaDor.GAIA.BPM.Model;
 using SydaDor.GAIA.BPM.Domain.Interface;
 using SydaDor.GAIA.BPM.Entity;
 using SydaDor.GAIA.BPM.FormInterface;
-using SydaDor.GAIA.Core;
 using SydaDor.GAIA.Infrastructure;
 using SydaDor.GAIA.CCM;
 using SydaDor.GAIA.Kernel.Services;

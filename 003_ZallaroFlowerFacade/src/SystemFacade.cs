@@ -6,10 +6,8 @@ using Zallaro.Flower.SystemFramework;
 using Zallaro.Flower.DataAccessLayer.Engine;
 using Zallaro.Flower.DBUtility.Database;
 using Zallaro.Flower.UtilityShell;
-using Zallaro.Flower.DataAccessLayer.Entity;
 using Zallaro.Flower.FormEngine;
 using SydaDor.GAIA.BPM.Core;
-using Zallaro.Flower.SystemFramework.ActionEngine;
 using SydaDor.GAIA.BPM.Common.Enums;
 using SydaDor.GAIA.BPM.Common;
 
