@@ -30,8 +30,8 @@ namespace Zallaro.Flower.Tests
         public void EnterpriseEditionMapsKeysToConnectionStrings()
         {
             TestSettings.Set("VersionType", "Enterprise");
-            Assert.Equal("Data Source=kernel-db;Initial Catalog=FlowER", ConnectionPool.GetConnectionString("FlowER"));
-            Assert.Equal("Data Source=kernel-db;Initial Catalog=FlowER", ConnectionPool.GetOnlineConnectionString());
+            Assert.Equal("Data Source=localhost,1;Initial Catalog=FlowER;Connect Timeout=1", ConnectionPool.GetConnectionString("FlowER"));
+            Assert.Equal("Data Source=localhost,1;Initial Catalog=FlowER;Connect Timeout=1", ConnectionPool.GetOnlineConnectionString());
             Assert.Equal("Data Source=history-db;Initial Catalog=FlowER_History", ConnectionPool.GetConnectionString("FlowER_History"));
         }
     }
