@@ -33,15 +33,20 @@ namespace SydaDor.GAIA
             return command;
         }
 
-        public static DataTable Query(string sql, params SqlParameter[] parameters)
+        private static DataTable Fill(string sql, CommandType type, SqlParameter[] parameters)
         {
             using (SqlConnection connection = Open())
-            using (SqlDataAdapter adapter = new SqlDataAdapter(Command(connection, sql, CommandType.Text, parameters)))
+            using (SqlDataAdapter adapter = new SqlDataAdapter(Command(connection, sql, type, parameters)))
             {
                 DataTable table = new DataTable();
                 adapter.Fill(table);
                 return table;
             }
+        }
+
+        public static DataTable Query(string sql, params SqlParameter[] parameters)
+        {
+            return Fill(sql, CommandType.Text, parameters);
         }
 
         public static object Scalar(string sql, params SqlParameter[] parameters)
@@ -62,13 +67,7 @@ namespace SydaDor.GAIA
 
         public static DataTable QueryProcedure(string procedure, params SqlParameter[] parameters)
         {
-            using (SqlConnection connection = Open())
-            using (SqlDataAdapter adapter = new SqlDataAdapter(Command(connection, procedure, CommandType.StoredProcedure, parameters)))
-            {
-                DataTable table = new DataTable();
-                adapter.Fill(table);
-                return table;
-            }
+            return Fill(procedure, CommandType.StoredProcedure, parameters);
         }
 
         public static int ExecuteProcedure(string procedure, params SqlParameter[] parameters)
