@@ -23,7 +23,7 @@ namespace Zallaro.Flower.Facade
     /// <summary>
     /// 子流程控制
     /// </summary>
-    public class SubflowFacade
+    public class SubflowFacade : ISubflow
     {
         #region define
         private EngineFacade _engineFacade = new EngineFacade();
@@ -59,7 +59,7 @@ namespace Zallaro.Flower.Facade
 
 
         public SubflowFacade(
-            FmFormList fmFormList,
+            IFmFormList fmFormList,
             IFmFormHeader fmFormHeader,
             IFmFormApprove fmFormApprove,
             IFmFormSubflow fmFormSubflow,
@@ -135,6 +135,19 @@ namespace Zallaro.Flower.Facade
                 result = conditionAdapter.ConditionParse(fmFormSubflowEntity.StartConditionExps);
             }
             return result;
+        }
+
+        /// <summary>
+        /// 启动子流程：同步已创建的自定义表单数据，再创建子流程单据（申请人由GetApplyer解析）并映射数据
+        /// </summary>
+        /// <param name="paramModel">表单信息</param>
+        /// <returns>创建了子流程单据时为true；否则主流程不继续</returns>
+        public bool StartSubflow(SubflowParamModel paramModel)
+        {
+            // Custom-form mapping runs first, while ItemNo is still the caller's: the start
+            // mapping leaves the last detail row's item number on paramModel.
+            MappingCustomInstanceData(paramModel);
+            return !MappingData(paramModel, GetApplyer).IsNullOrEmpty();
         }
 
         /// <summary>
@@ -686,7 +699,7 @@ namespace Zallaro.Flower.Facade
                             break;
                         // 组织
                         case "ORG":
-                            subApplyer = subApplyerPara;
+                            subApplyer = fmFormSubflowEntity.SubflowApplyerPara;
                             break;
                         // 字段
                         case "FIELD":
@@ -973,11 +986,11 @@ namespace Zallaro.Flower.Facade
                                 }
                                 catch (Exception ex)
                                 {
-                                    // The engine raises an exception whose message is "Suspend"
-                                    // when the child must stay paused. That case returns with the
-                                    // status reset to Suspend, and any other exception is
-                                    // rethrown.
-                                    if (string.Equals(ex.Message, FormStatusType.Suspend.ToString(), StringComparison.OrdinalIgnoreCase))
+                                    // The engine raises an exception whose message is
+                                    // "ActiveRecord" when the child must stay paused. That case
+                                    // returns with the status reset to Suspend, and any other
+                                    // exception is rethrown.
+                                    if (string.Equals(ex.Message, FormStatusType.ActiveRecord.ToString(), StringComparison.OrdinalIgnoreCase))
                                     {
                                         return _fmFormHeader.ChangeFormStatus(subFormKind, subFormNo, FormStatusType.Suspend.ToString());
                                     }
@@ -1186,9 +1199,9 @@ namespace Zallaro.Flower.Facade
 
                         if (!fmFormSubflowJoinInstanceModels.IsNullOrEmpty())
                         {
-                            // Distinct here has no comparer, so it falls back to the model's
-                            // default equality.
-                            fmFormSubflowJoinInstanceModels = fmFormSubflowJoinInstanceModels.Select(p => new FmFormSubflowJoinInstanceModel() { FormKind = p.FormKind, FormNo = p.FormNo, SubflowFormKind = p.SubflowFormKind, SubflowFormNo = p.SubflowFormNo , SubflowStatus = p.SubflowStatus}).Distinct().ToList();
+                            // Removes duplicates with the comparer, so each main/child pair is
+                            // handled once.
+                            fmFormSubflowJoinInstanceModels = fmFormSubflowJoinInstanceModels.Select(p => new FmFormSubflowJoinInstanceModel() { FormKind = p.FormKind, FormNo = p.FormNo, SubflowFormKind = p.SubflowFormKind, SubflowFormNo = p.SubflowFormNo , SubflowStatus = p.SubflowStatus}).Distinct(new FmFormSubflowJoinInstanceModelComparer()).ToList();
 
                             if (!fmFormSubflowJoinInstanceModels.IsNullOrEmpty())
                             {
@@ -1381,11 +1394,11 @@ namespace Zallaro.Flower.Facade
                 if (isMappingExist)
                 {
                     // 第一组：待创建的子批单据与主批单据字段映射
-                    subflowMappingEntitiesG1 = fmFormSubflowMappingEntities.Where(p => p.SourceTableType == "MAIN" && p.DestinationTableType == "MAIN").ToList();
+                    subflowMappingEntitiesG1 = fmFormSubflowMappingEntities.Where(p => string.Equals(p.SourceTableType, TableType.Head.ToString(), StringComparison.OrdinalIgnoreCase) && string.Equals(p.DestinationTableType, TableType.Head.ToString(), StringComparison.OrdinalIgnoreCase)).ToList();
                     // 第二组：待创建的子批单据主表与主批单据独立表字段映射
-                    subflowMappingEntitiesG2 = fmFormSubflowMappingEntities.Where(p => p.SourceTableType == "SUB" && p.DestinationTableType == "MAIN").ToList();
+                    subflowMappingEntitiesG2 = fmFormSubflowMappingEntities.Where(p => string.Equals(p.SourceTableType, TableType.Foot.ToString(), StringComparison.OrdinalIgnoreCase) && string.Equals(p.DestinationTableType, TableType.Head.ToString(), StringComparison.OrdinalIgnoreCase)).ToList();
                     // 第三组：待创建的子批单据主表与已存在的子批单据字段映射
-                    subflowMappingEntitiesG3 = fmFormSubflowMappingEntities.Where(p => p.SourceTableType == "SUB" && p.DestinationTableType == "SUB").ToList();
+                    subflowMappingEntitiesG3 = fmFormSubflowMappingEntities.Where(p => string.Equals(p.SourceTableType, TableType.Foot.ToString(), StringComparison.OrdinalIgnoreCase) && string.Equals(p.DestinationTableType, TableType.Foot.ToString(), StringComparison.OrdinalIgnoreCase)).ToList();
                 }
 
                 #region 查主表单源数据（主表单）
@@ -1485,7 +1498,7 @@ namespace Zallaro.Flower.Facade
                         flag2 = CreateEmptyStartSubflowData(mainFormKind, mainFormNo, subFormKind, newSubNo, subApplyer, isSubCustomForm, subflowMappingEntitiesG1, false);
 
                         // 待创建的子批单据主表与已存在的子批单据字段映射
-                        flag2 = CreateEmptyStartSubflowData(mainFormKind, mainFormNo, subFormKind, newSubNo, subApplyer, isSubCustomForm, subflowMappingEntitiesG3, false);
+                        flag2 = flag2 && CreateEmptyStartSubflowData(mainFormKind, mainFormNo, subFormKind, newSubNo, subApplyer, isSubCustomForm, subflowMappingEntitiesG3, false);
                     }
                 }
 
@@ -2088,9 +2101,9 @@ namespace Zallaro.Flower.Facade
 
                         direction = DataFlowDirectionType.MasterToSub;
                         // 如果配置文件中的流向并且传入的参数表示是从子流程主导（会签子流程是）
-                        if (!string.IsNullOrWhiteSpace(fmFormSubflowMappingEntity.Direction) && Enum.TryParse<DataFlowDirectionType>(fmFormSubflowMappingEntity.Direction, true, out direction) && direction == DataFlowDirectionType.MasterToSub)
+                        if (!string.IsNullOrWhiteSpace(fmFormSubflowMappingEntity.Direction) && Enum.TryParse<DataFlowDirectionType>(fmFormSubflowMappingEntity.Direction, true, out direction) && direction == DataFlowDirectionType.SubToMaster)
                         {
-                            // Mapping rows marked MasterToSub swap the main and sub numbers. The
+                            // Mapping rows marked SubToMaster swap the main and sub numbers. The
                             // "mainform" alias then reads from the passed sub form and the update
                             // writes into the passed main form. The item-number rule follows the
                             // side that gets written.

@@ -40,7 +40,7 @@ namespace Zallaro.Flower.FormEngine
 
             if (string.IsNullOrWhiteSpace(subflowDll))
             {
-                subflowDll = "SydaDor.GAIA.BPM.DomainService,SydaDor.GAIA.BPM.DomainService.SubflowAction";
+                subflowDll = "Zallaro.Flower,Zallaro.Flower.Facade.SubflowFacade";
             }
 
             // Like: "AssemblyName,Namespace.TypeName"

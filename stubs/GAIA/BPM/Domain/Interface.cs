@@ -82,8 +82,8 @@ namespace SydaDor.GAIA.BPM.Domain.Interface
     public interface IFmFormSubflowInstance
     {
         void BatchUpdateActive(bool isActive, string masterFormKind, int masterFormNo, string formKind, int formNo, string muid);
-        ICollection<FmFormSubflowInstanceEntity> QueryEntities(string masterFormKind, int masterFormNo, string muid, bool isActiveOnly, bool isBySub, bool isIncludeItem, bool isIncludeJoined);
-        ICollection<FmFormSubflowInstanceEntity> QueryDistinctEntities(string masterFormKind, int masterFormNo, string muid, bool isActiveOnly, bool isBySub, bool isIncludeItem, bool isIncludeJoined);
+        ICollection<FmFormSubflowInstanceEntity> QueryEntities(string formKind, int formNo, string muid, bool isBySub, bool isActiveOnly, bool isIncludeItem, bool isIncludeJoined);
+        ICollection<FmFormSubflowInstanceEntity> QueryDistinctEntities(string formKind, int formNo, string muid, bool isBySub, bool isActiveOnly, bool isIncludeItem, bool isIncludeJoined);
     }
 
     /// <summary>Join-rule instances (FM_FORM_SUBFLOW_JOIN_INSTANCE).</summary>

@@ -393,15 +393,16 @@ namespace SydaDor.GAIA.BPM.DomainCore
         }
 
         /// <summary>
-        /// The instances of the form given: as the main form, or as the child with isBySub. Only
-        /// active ones with isActiveOnly; without isIncludeJoined, children already joined back
+        /// The instances of the form given: its children, or with isBySub the rows where it is the
+        /// child (their Master* fields name its main forms). Only active ones with isActiveOnly;
+        /// without isIncludeJoined, children already joined back
         /// (FM_FORM_SUBFLOW_JOIN_INSTANCE.IS_JOIN = 1) are left out. Rows come with their item
         /// numbers; isIncludeItem only shapes QueryDistinctEntities.
         /// </summary>
-        public ICollection<FmFormSubflowInstanceEntity> QueryEntities(string masterFormKind, int masterFormNo, string muid, bool isActiveOnly, bool isBySub, bool isIncludeItem, bool isIncludeJoined)
+        public ICollection<FmFormSubflowInstanceEntity> QueryEntities(string formKind, int formNo, string muid, bool isBySub, bool isActiveOnly, bool isIncludeItem, bool isIncludeJoined)
         {
-            SqlFilter filter = new SqlFilter().EqualIfSet(isBySub ? "FORM_KIND" : "MASTER_FORM_KIND", masterFormKind)
-                .EqualIfSet(isBySub ? "FORM_NO" : "MASTER_FORM_NO", masterFormNo).EqualIfSet("MUID", muid);
+            SqlFilter filter = new SqlFilter().EqualIfSet(isBySub ? "FORM_KIND" : "MASTER_FORM_KIND", formKind)
+                .EqualIfSet(isBySub ? "FORM_NO" : "MASTER_FORM_NO", formNo).EqualIfSet("MUID", muid);
             if (isActiveOnly)
             {
                 filter.Add("IS_ACTIVE = '1'");
@@ -419,9 +420,9 @@ namespace SydaDor.GAIA.BPM.DomainCore
         /// QueryEntities with one row per main form and child form, or per main and child detail
         /// row with isIncludeItem; without it the item numbers are 0.
         /// </summary>
-        public ICollection<FmFormSubflowInstanceEntity> QueryDistinctEntities(string masterFormKind, int masterFormNo, string muid, bool isActiveOnly, bool isBySub, bool isIncludeItem, bool isIncludeJoined)
+        public ICollection<FmFormSubflowInstanceEntity> QueryDistinctEntities(string formKind, int formNo, string muid, bool isBySub, bool isActiveOnly, bool isIncludeItem, bool isIncludeJoined)
         {
-            return QueryEntities(masterFormKind, masterFormNo, muid, isActiveOnly, isBySub, isIncludeItem, isIncludeJoined)
+            return QueryEntities(formKind, formNo, muid, isBySub, isActiveOnly, isIncludeItem, isIncludeJoined)
                 .GroupBy(p => new { p.MasterFormKind, p.MasterFormNo, p.FormKind, p.FormNo, MasterItemNo = isIncludeItem ? p.MasterItemNo : 0, ItemNo = isIncludeItem ? p.ItemNo : 0 })
                 .Select(g => new FmFormSubflowInstanceEntity
                 {
@@ -505,7 +506,7 @@ namespace SydaDor.GAIA.BPM.DomainCore
             FmFormList formList = new FmFormList();
             try
             {
-                foreach (FmFormSubflowInstanceEntity child in new FmFormSubflowInstance().QueryEntities(formKind, formNo, muid, true, false, true, true))
+                foreach (FmFormSubflowInstanceEntity child in new FmFormSubflowInstance().QueryEntities(formKind, formNo, muid, false, true, true, true))
                 {
                     if ((itemNo.HasValue && child.MasterItemNo != itemNo.Value) || !formList.IsCustomForm(child.FormKind))
                     {
