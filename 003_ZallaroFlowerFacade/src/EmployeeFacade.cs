@@ -36,7 +36,8 @@ namespace Zallaro.Flower.Facade
         }
         public DataSet GetEmployeeByQueryString(string p_strQueryString, string p_strEmpType)
         {
-            // Fuzzy match on the query string, so several employees may be returned.
+            // The query string is the whole WHERE clause of the data layer's SQL (no LIKE), so several
+            // employees may be returned.
             return new Employee().GetEmployeeFuzzy(p_strQueryString, p_strEmpType);
         }
     }

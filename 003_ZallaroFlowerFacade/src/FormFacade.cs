@@ -130,8 +130,8 @@ namespace Zallaro.Flower.Facade
         /// <returns>表单审批状态图片对应的中文解释</returns>
         public static string GetApproveValue(string p_strRegion, string p_strApproveValueFlag)
         {
-            p_strApproveValueFlag = p_strApproveValueFlag.Replace("[M]", "");
-            switch (p_strApproveValueFlag.ToUpper())
+            p_strApproveValueFlag = p_strApproveValueFlag?.Replace("[M]", "");
+            switch (p_strApproveValueFlag?.ToUpper())
             {
                 case "Y":
                     return Res.Get(30001182, p_strRegion);//同意
