@@ -147,7 +147,19 @@ namespace Zallaro.Flower.Facade
             // Custom-form mapping runs first, while ItemNo is still the caller's: the start
             // mapping leaves the last detail row's item number on paramModel.
             MappingCustomInstanceData(paramModel);
-            return !MappingData(paramModel, GetApplyer).IsNullOrEmpty();
+            ICollection<FormSubflowInstance> formSubflowInstances = MappingData(paramModel, GetApplyer);
+            if (formSubflowInstances.IsNullOrEmpty())
+            {
+                return false;
+            }
+            // The children are recorded with their join rules, so that the join, withdraw and
+            // reject steps find them.
+            string muid = _fmFormHeader.GetMuid(paramModel.FormKind, paramModel.FormNo);
+            foreach (FormSubflowInstance formSubflowInstance in formSubflowInstances)
+            {
+                _fmFormSubflowInstance.Add(formSubflowInstance, muid);
+            }
+            return true;
         }
 
         /// <summary>

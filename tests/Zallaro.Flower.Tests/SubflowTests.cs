@@ -83,6 +83,7 @@ namespace Zallaro.Flower.Tests
                 return Instances.Where(i => isBySub ? i.FormKind == formKind && i.FormNo == formNo : i.MasterFormKind == formKind && i.MasterFormNo == formNo).ToList();
             }
             ICollection<FmFormSubflowInstanceEntity> IFmFormSubflowInstance.QueryDistinctEntities(string formKind, int formNo, string muid, bool isBySub, bool isActiveOnly, bool isIncludeItem, bool isIncludeJoined) { throw new NotSupportedException(); }
+            void IFmFormSubflowInstance.Add(FormSubflowInstance instance, string muid) { throw new NotSupportedException(); }
 
             void IFmFormSubflowJoinInstance.BatchUpdateActive(bool isActive, string formKind, int formNo, ICollection<string> formPhaseIds, string muid,
                 string subflowFormKind, int subflowFormNo, ICollection<string> subflowFormPhaseIds, string subflowStatus) { throw new NotSupportedException(); }

@@ -84,6 +84,7 @@ namespace SydaDor.GAIA.BPM.Domain.Interface
         void BatchUpdateActive(bool isActive, string masterFormKind, int masterFormNo, string formKind, int formNo, string muid);
         ICollection<FmFormSubflowInstanceEntity> QueryEntities(string formKind, int formNo, string muid, bool isBySub, bool isActiveOnly, bool isIncludeItem, bool isIncludeJoined);
         ICollection<FmFormSubflowInstanceEntity> QueryDistinctEntities(string formKind, int formNo, string muid, bool isBySub, bool isActiveOnly, bool isIncludeItem, bool isIncludeJoined);
+        void Add(FormSubflowInstance instance, string muid);
     }
 
     /// <summary>Join-rule instances (FM_FORM_SUBFLOW_JOIN_INSTANCE).</summary>

@@ -5,6 +5,7 @@
 // "any"; an empty string is a value of its own (the empty phase: after the last phase).
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Linq.Expressions;
 using SydaDor.GAIA.BPM.Common.Enums;
@@ -414,6 +415,26 @@ namespace SydaDor.GAIA.BPM.DomainCore
                     + " AND j.SUBFLOW_FORM_NO = " + TABLE + ".FORM_NO AND j.IS_JOIN = 1)");
             }
             return EntitySql.Select<FmFormSubflowInstanceEntity>(TABLE, filter, " ORDER BY MASTER_ITEM_NO, FORM_KIND, FORM_NO");
+        }
+
+        /// <summary>
+        /// Records a child form started from a main form (active), with one join-rule instance
+        /// for each join rule of the main form's kind and model on the child's kind.
+        /// </summary>
+        public void Add(FormSubflowInstance instance, string muid)
+        {
+            SqlParameter[] parameters =
+            {
+                new SqlParameter("@masterFormKind", instance.MasterFormKind), new SqlParameter("@masterFormNo", instance.MasterFormNo),
+                new SqlParameter("@masterItemNo", instance.MasterItemNo), new SqlParameter("@formKind", instance.FormKind),
+                new SqlParameter("@formNo", instance.FormNo), new SqlParameter("@muid", (object)muid ?? DBNull.Value)
+            };
+            GaiaDb.Execute("INSERT INTO " + TABLE + " (MASTER_FORM_KIND, MASTER_FORM_NO, MASTER_ITEM_NO, FORM_KIND, FORM_NO, ITEM_NO, MUID, IS_ACTIVE)"
+                + " VALUES (@masterFormKind, @masterFormNo, @masterItemNo, @formKind, @formNo, 0, @muid, '1');"
+                + " INSERT INTO " + FmFormSubflowJoinInstance.TABLE + " (FORM_KIND, FORM_NO, FORM_PHASE_ID, MUID, SUBFLOW_FORM_KIND, SUBFLOW_FORM_NO,"
+                + " SUBFLOW_FORM_PHASE_ID, SUBFLOW_STATUS, RELATIVE_STATUS, CHECK_RESULT, IS_JOIN, IS_ACTIVE)"
+                + " SELECT FORM_KIND, @masterFormNo, FORM_PHASE_ID, MUID, SUBFLOW_FORM_KIND, @formNo, SUBFLOW_FORM_PHASE_ID, SUBFLOW_STATUS, RELATIVE_STATUS, 0, 0, '1'"
+                + " FROM FM_FORM_SUBFLOW_JOIN WHERE FORM_KIND = @masterFormKind AND MUID = @muid AND SUBFLOW_FORM_KIND = @formKind", parameters);
         }
 
         /// <summary>
