@@ -165,6 +165,13 @@ namespace SydaDor.GAIA
             return Add(value == null ? column + " IS NULL" : column + " = " + Param(value));
         }
 
+        /// <summary>A filter of column = value alone; a null value matches no row.</summary>
+        public static SqlFilter Key(string column, object value)
+        {
+            SqlFilter filter = new SqlFilter();
+            return filter.Add(column + " = " + filter.Param(value));
+        }
+
         /// <summary>column = value, unless value is null (any value then).</summary>
         public SqlFilter EqualIfSet(string column, string value)
         {

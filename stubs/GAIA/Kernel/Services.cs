@@ -18,13 +18,13 @@ namespace SydaDor.GAIA.Kernel.Services
         /// </summary>
         public static IEnumerable<SystemCodeItemEntity> Get(string codeType, string muid, bool activeOnly)
         {
-            DataTable table = GaiaDb.Query(
-                "SELECT ID, ITEM_VALUE FROM SYSTEM_CODE_ITEM WHERE CODE_TYPE = @codeType AND (MUID IS NULL OR MUID = @muid)"
-                + (activeOnly ? " AND ACTIVE = 'Y'" : string.Empty) + " ORDER BY ID",
-                GaiaSql.Text("@codeType", codeType), GaiaSql.Text("@muid", muid));
-            return table.Rows.Cast<DataRow>()
-                .Select(row => new SystemCodeItemEntity { Id = GaiaSql.Str(row, "ID"), ItemValue = GaiaSql.Str(row, "ITEM_VALUE") })
-                .ToList();
+            SqlFilter filter = SqlFilter.Key("CODE_TYPE", codeType);
+            filter.Add("(MUID IS NULL OR MUID = " + filter.Param(muid) + ")");
+            if (activeOnly)
+            {
+                filter.Add("ACTIVE = 'Y'");
+            }
+            return EntitySql.Select<SystemCodeItemEntity>("SYSTEM_CODE_ITEM", filter, " ORDER BY ID");
         }
     }
 
@@ -33,13 +33,7 @@ namespace SydaDor.GAIA.Kernel.Services
         /// <summary>The data source with that id, or null.</summary>
         public SystemDataSourceEntity Get(string dataSourceId)
         {
-            DataTable table = GaiaDb.Query(
-                "SELECT CONNECTION_STRING FROM SYSTEM_DATA_SOURCE WHERE ID = @id", GaiaSql.Text("@id", dataSourceId));
-            if (table.Rows.Count == 0)
-            {
-                return null;
-            }
-            return new SystemDataSourceEntity { ConnectionString = GaiaSql.Str(table.Rows[0], "CONNECTION_STRING") };
+            return EntitySql.Select<SystemDataSourceEntity>("SYSTEM_DATA_SOURCE", SqlFilter.Key("ID", dataSourceId)).FirstOrDefault();
         }
     }
 

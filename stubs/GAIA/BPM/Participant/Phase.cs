@@ -1,6 +1,6 @@
 // Stand-in for the GAIA framework's phase domain, written for this project: the lookups that name
 // the stage of a participant, on FM_PHASE_RULE, FM_PARTICIPANT and FM_FORM_PHASE.
-using System.Data;
+using System.Linq;
 
 namespace SydaDor.GAIA.BPM.Entity
 {
@@ -29,10 +29,7 @@ namespace SydaDor.GAIA.BPM.DomainCore
         /// <summary>A phase rule that names the participant, or null.</summary>
         public FmPhaseRuleEntity GetByParticipantId(string participantId)
         {
-            DataTable table = GaiaDb.Query(
-                "SELECT TOP 1 FORM_PHASE_ID FROM FM_PHASE_RULE WHERE PARTICIPANT_ID = @participantId",
-                GaiaSql.Text("@participantId", participantId));
-            return table.Rows.Count == 0 ? null : new FmPhaseRuleEntity { FormPhaseId = GaiaSql.Str(table.Rows[0], "FORM_PHASE_ID") };
+            return EntitySql.Select<FmPhaseRuleEntity>("FM_PHASE_RULE", SqlFilter.Key("PARTICIPANT_ID", participantId)).FirstOrDefault();
         }
     }
 
@@ -41,9 +38,7 @@ namespace SydaDor.GAIA.BPM.DomainCore
         /// <summary>The participant row with that key (ID), or null.</summary>
         public FmParticipantEntity GetEntity(string id)
         {
-            DataTable table = GaiaDb.Query(
-                "SELECT PARTICIPANT_ID FROM FM_PARTICIPANT WHERE ID = @id", GaiaSql.Text("@id", id));
-            return table.Rows.Count == 0 ? null : new FmParticipantEntity { ParticipantId = GaiaSql.Str(table.Rows[0], "PARTICIPANT_ID") };
+            return EntitySql.Select<FmParticipantEntity>("FM_PARTICIPANT", SqlFilter.Key("ID", id)).FirstOrDefault();
         }
     }
 
@@ -52,10 +47,7 @@ namespace SydaDor.GAIA.BPM.DomainCore
         /// <summary>The phase with that id, or null.</summary>
         public FmFormPhaseEntity Get(string formPhaseId)
         {
-            DataTable table = GaiaDb.Query(
-                "SELECT TOP 1 FORM_PHASE_NAME FROM FM_FORM_PHASE WHERE FORM_PHASE_ID = @formPhaseId",
-                GaiaSql.Text("@formPhaseId", formPhaseId));
-            return table.Rows.Count == 0 ? null : new FmFormPhaseEntity { FormPhaseName = GaiaSql.Str(table.Rows[0], "FORM_PHASE_NAME") };
+            return EntitySql.Select<FmFormPhaseEntity>("FM_FORM_PHASE", SqlFilter.Key("FORM_PHASE_ID", formPhaseId)).FirstOrDefault();
         }
     }
 }

@@ -51,15 +51,7 @@ namespace SydaDor.GAIA.BPM.DomainCore
         /// <summary>The members of a project.</summary>
         public ICollection<AmProjectMemberModel> Query(string projectId)
         {
-            DataTable table = GaiaDb.Query(
-                "SELECT MEMBER_ID, LEVEL_NUMBER, ROLE_NAME FROM AM_PROJECT_MEMBER WHERE PROJECT_ID = @projectId",
-                GaiaSql.Text("@projectId", projectId));
-            return table.Rows.Cast<DataRow>().Select(row => new AmProjectMemberModel
-            {
-                MemberId = GaiaSql.Str(row, "MEMBER_ID"),
-                LevelNumber = GaiaSql.Int(row, "LEVEL_NUMBER"),
-                RoleName = GaiaSql.Str(row, "ROLE_NAME")
-            }).ToList();
+            return EntitySql.Select<AmProjectMemberModel>("AM_PROJECT_MEMBER", SqlFilter.Key("PROJECT_ID", projectId));
         }
     }
 
