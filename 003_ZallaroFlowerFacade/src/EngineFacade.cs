@@ -599,7 +599,7 @@ namespace Zallaro.Flower.Facade
                 }
                 else
                 {
-                    LocalDataStoreSlot frmSlot = Thread.GetNamedDataSlot("Form_Approve_Id");
+                    LocalDataStoreSlot frmSlot = Thread.GetNamedDataSlot("Form_Approve_ID");
                     object obj = Thread.GetData(frmSlot);
                     if (obj != null)
                     {

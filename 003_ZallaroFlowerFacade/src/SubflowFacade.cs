@@ -138,15 +138,14 @@ namespace Zallaro.Flower.Facade
         }
 
         /// <summary>
-        /// 启动子流程：同步已创建的自定义表单数据，再创建子流程单据（申请人由GetApplyer解析）并映射数据
+        /// 启动子流程：创建子流程单据（申请人由GetApplyer解析）并映射数据，记录后再同步自定义表单数据
         /// </summary>
         /// <param name="paramModel">表单信息</param>
         /// <returns>创建了子流程单据时为true；否则主流程不继续</returns>
         public bool StartSubflow(SubflowParamModel paramModel)
         {
-            // Custom-form mapping runs first, while ItemNo is still the caller's: the start
-            // mapping leaves the last detail row's item number on paramModel.
-            MappingCustomInstanceData(paramModel);
+            // The start mapping leaves the last detail row's item number on paramModel.
+            int? itemNo = paramModel.ItemNo;
             ICollection<FormSubflowInstance> formSubflowInstances = MappingData(paramModel, GetApplyer);
             if (formSubflowInstances.IsNullOrEmpty())
             {
@@ -159,6 +158,9 @@ namespace Zallaro.Flower.Facade
             {
                 _fmFormSubflowInstance.Add(formSubflowInstance, muid);
             }
+            // 初始化、映射以及同步由主单据创建的子流程自定义表单的数据
+            paramModel.ItemNo = itemNo;
+            MappingCustomInstanceData(paramModel);
             return true;
         }
 

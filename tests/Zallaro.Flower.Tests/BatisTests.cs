@@ -5,6 +5,7 @@ using Xunit;
 using Zallaro.Flower.DBUtility.Database;
 using Zallaro.Flower.Model.ApproveModel;
 using Zallaro.Flower.Model.Form;
+using Zallaro.Flower.Model.SolutionPack;
 
 namespace Zallaro.Flower.Tests
 {
@@ -34,7 +35,18 @@ namespace Zallaro.Flower.Tests
             string select = "SELECT FORM_KIND AS FormKind, FORM_NAME AS FormName, SOLUTION_PACK AS SolutionPack FROM FM_FORM_LIST";
             Assert.Equal(select + " WHERE FORM_KIND = @p0 AND SOLUTION_PACK = @p1",
                 Mapper.GetInstanceSql("Form.SelectFormList", new FormListInfo { FormKind = "LEAVE", SolutionPack = "HR" }));
-            Assert.Equal(select, Mapper.GetInstanceSql("Form.SelectFormList", new FormListInfo()));
+            Assert.Equal(select + " WHERE FORM_KIND = @p0 AND FORM_NAME = @p1",
+                Mapper.GetInstanceSql("Form.SelectFormList", new FormListInfo { FormName = "Leave" }));
+        }
+
+        [Fact]
+        public void LicenceGateStatementsKeepTheFiltersOfEmptyValues()
+        {
+            Assert.EndsWith(" WHERE SOLUTION_PACK = @p0 AND TYPE = @p1 AND VALUE = @p2 AND OPERATE = @p3",
+                Mapper.GetInstanceSql("SolutionPack.SelectCustomerAuthorize",
+                    new CustomerAuthorizeInfo { SolutionPack = "HR", Type = "EMPLOYEE", Value = "", Operate = "USE" }));
+            Assert.EndsWith(" FROM FM_FORM_LIST WHERE FORM_KIND = @p0",
+                Mapper.GetInstanceSql("Form.SelectFormList", new FormListInfo { FormKind = "" }));
         }
 
         [Fact]

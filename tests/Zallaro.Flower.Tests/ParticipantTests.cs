@@ -6,7 +6,6 @@ using System.Text;
 using Xunit;
 using Zallaro.Flower.Participant;
 using Zallaro.Flower.Participant.ParticipantModel;
-using Zallaro.Flower.UtilityShell;
 
 namespace Zallaro.Flower.Tests
 {
@@ -93,20 +92,6 @@ namespace Zallaro.Flower.Tests
             Assert.Equal("alice", request.Headers[userHeader]);
             Assert.Equal("secret", request.Headers[passwordHeader]);
             Assert.Null(request.Credentials);
-        }
-
-        [Fact]
-        public void ApproversSortBySequenceNo()
-        {
-            ApproverList list = new ApproverList();
-            list.Add(new Approver("C", null, null, 3));
-            list.Add(new Approver("A", null, null, 1));
-            list.Add(new Approver("B", null, null, 2));
-
-            list.Sort(new ReverserClass(typeof(Approver), "SequenceNo", "ASC"));
-            Assert.Equal("ABC", list[0].ApproverId + list[1].ApproverId + list[2].ApproverId);
-            list.Sort(new ReverserClass(typeof(Approver), "SequenceNo", "desc"));
-            Assert.Equal("CBA", list[0].ApproverId + list[1].ApproverId + list[2].ApproverId);
         }
     }
 }

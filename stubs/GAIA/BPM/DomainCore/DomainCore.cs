@@ -517,7 +517,8 @@ namespace SydaDor.GAIA.BPM.DomainCore
         /// <summary>
         /// Copies the mapped fields between the form and its active children of custom form kinds
         /// (from the detail row itemNo when given), for the phase of the approval: one UPDATE per
-        /// mapping row in its direction, detail rows matched by ITEM_NO when both tables are Foot.
+        /// mapping row in its direction. From the master's detail (Foot) table it copies the row the
+        /// child was started from; otherwise detail rows are matched by ITEM_NO when both tables are Foot.
         /// False, with an error log entry, when an UPDATE fails.
         /// </summary>
         public bool MappingCustomInstanceData(string formKind, int formNo, int? itemNo, string approver, string formApproveId, bool isJoin)
@@ -535,7 +536,7 @@ namespace SydaDor.GAIA.BPM.DomainCore
                     }
                     foreach (FmFormSubflowMappingEntity mapping in QueryEntityList(formKind, phaseId, muid, child.FormKind, isJoin))
                     {
-                        CopyField(mapping, formNo, child.FormNo);
+                        CopyField(mapping, formNo, child.FormNo, child.MasterItemNo);
                     }
                 }
                 return true;
@@ -548,7 +549,7 @@ namespace SydaDor.GAIA.BPM.DomainCore
             }
         }
 
-        private static void CopyField(FmFormSubflowMappingEntity mapping, int mainFormNo, int subFormNo)
+        private static void CopyField(FmFormSubflowMappingEntity mapping, int mainFormNo, int subFormNo, int masterItemNo)
         {
             DataFlowDirectionType direction;
             bool toSub = string.IsNullOrWhiteSpace(mapping.Direction)
@@ -557,7 +558,11 @@ namespace SydaDor.GAIA.BPM.DomainCore
             string sql = "UPDATE d SET d." + Quote(mapping.DestinationField) + " = s." + Quote(mapping.SourceField)
                 + " FROM " + Quote(mapping.DestinationTable) + " d, " + Quote(mapping.SourceTable) + " s"
                 + " WHERE s.FORM_NO = " + filter.Param(toSub ? mainFormNo : subFormNo) + " AND d.FORM_NO = " + filter.Param(toSub ? subFormNo : mainFormNo);
-            if (IsFoot(mapping.SourceTableType) && IsFoot(mapping.DestinationTableType))
+            if (toSub && IsFoot(mapping.SourceTableType))
+            {
+                sql += " AND s.ITEM_NO = " + filter.Param(masterItemNo);
+            }
+            else if (IsFoot(mapping.SourceTableType) && IsFoot(mapping.DestinationTableType))
             {
                 sql += " AND s.ITEM_NO = d.ITEM_NO";
             }
