@@ -170,7 +170,7 @@ namespace Zallaro.Flower.Participant.ParticipantModel
                     IList listAMApprover = AMGetApprover.GetApprover(strLevelSource, this.m_strFormKind, GetMoneyAmount(tableName, fieldName), this.ApproveLevelIsApplyer(isApplyer), classId, GetMoneyCurrency(currencyTableName, currencyFieldName));
                     if (listAMApprover.Count == 0)
                     {
-                        return list;
+                        continue;
                     }
 
 
