@@ -29,22 +29,24 @@ namespace Zallaro.Flower.Logging.Filters
                 throw new ArgumentNullException("filterData");
             }
 
-            // The cache is not locked; concurrent first calls for the same data can reach Add
-            // twice, and the second Add throws ArgumentException.
-            if (ms_Filters == null)
+            // The cache is locked, so concurrent first calls for the same data add it only once.
+            lock (ms_Lock)
             {
-                ms_Filters = new Hashtable();
-            }
+                if (ms_Filters == null)
+                {
+                    ms_Filters = new Hashtable();
+                }
            
-            // The key is the FilterData instance, compared by reference; since the configuration
-            // is loaded once, each configured filter is built once.
-            if (!ms_Filters.ContainsKey(filterData))
-            {
-                ILogFilter logFilter = CreateFilter(filterData);
-                ms_Filters.Add(filterData,logFilter);
-            }
+                // The key is the FilterData instance, compared by reference; since the configuration
+                // is loaded once, each configured filter is built once.
+                if (!ms_Filters.ContainsKey(filterData))
+                {
+                    ILogFilter logFilter = CreateFilter(filterData);
+                    ms_Filters.Add(filterData,logFilter);
+                }
 
-            return (ILogFilter)ms_Filters[filterData];
+                return (ILogFilter)ms_Filters[filterData];
+            }
         }
 
 		/// <summary>
@@ -66,5 +68,7 @@ namespace Zallaro.Flower.Logging.Filters
 		}
 
         private static Hashtable ms_Filters = null;
+
+        private static readonly object ms_Lock = new object();
 	}
 }
