@@ -29,22 +29,24 @@ namespace Zallaro.Flower.Logging.Formatters
                 throw new System.ArgumentNullException("formatterData");
             }
 
-            // The cache is not locked; concurrent first calls for the same data can reach Add
-            // twice, and the second Add throws ArgumentException.
-            if (ms_Formatters == null)
+            // The cache is locked, so concurrent first calls for the same data add it only once.
+            lock (ms_Lock)
             {
-                ms_Formatters = new Hashtable();
-            }
+                if (ms_Formatters == null)
+                {
+                    ms_Formatters = new Hashtable();
+                }
            
-            // Keys are FormatterData instances compared by reference, so formatters are shared
-            // among all destinations naming the same formatter.
-            if (!ms_Formatters.ContainsKey(formatterData))
-            {
-                ILogFormatter logFormatter = CreateFormatter(formatterData);
-                ms_Formatters.Add(formatterData, logFormatter);
-            }
+                // Keys are FormatterData instances compared by reference, so formatters are shared
+                // among all destinations naming the same formatter.
+                if (!ms_Formatters.ContainsKey(formatterData))
+                {
+                    ILogFormatter logFormatter = CreateFormatter(formatterData);
+                    ms_Formatters.Add(formatterData, logFormatter);
+                }
 
-            return (ILogFormatter)ms_Formatters[formatterData];
+                return (ILogFormatter)ms_Formatters[formatterData];
+            }
         }
 
 		/// <summary>
@@ -66,5 +68,7 @@ namespace Zallaro.Flower.Logging.Formatters
 		}
 
         private static Hashtable ms_Formatters = null;
+
+        private static readonly object ms_Lock = new object();
 	}
 }
