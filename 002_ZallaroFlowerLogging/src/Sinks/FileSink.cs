@@ -87,7 +87,10 @@ namespace Zallaro.Flower.Logging.Sinks
                 // The company ID is inserted as a folder before the first "/": for example
                 // "Log/{module}.log" with company "C01" becomes "Log/C01/{module}.log".
                 int index = fileName.IndexOf("/");
-                fileName = fileName.Substring(0, index) + @"/" + companyId + fileName.Substring(index, fileName.Length - index);
+                if (index >= 0)
+                {
+                    fileName = fileName.Substring(0, index) + @"/" + companyId + fileName.Substring(index, fileName.Length - index);
+                }
             }
 
             // Module and Level come from the entry as they are, so their text becomes part of the
