@@ -30,22 +30,24 @@ namespace Zallaro.Flower.Logging.Sinks
                 throw new ArgumentNullException("sinkData");
             }
 
-            // The cache is not locked; concurrent first calls for the same data can reach Add
-            // twice, and the second Add throws ArgumentException.
-            if (ms_Sinks == null)
+            // The cache is locked, so concurrent first calls for the same data build the sink once.
+            lock (ms_Lock)
             {
-                ms_Sinks = new Hashtable();
-            }
+                if (ms_Sinks == null)
+                {
+                    ms_Sinks = new Hashtable();
+                }
 
-            // Keys are SinkData instances compared by reference, so each configured sink is built
-            // once for the loaded configuration.
-            if (!ms_Sinks.ContainsKey(sinkData))
-            {
-                ILogSink logSink = CreateSink(sinkData);
-                ms_Sinks.Add(sinkData, logSink);
-            }
+                // Keys are SinkData instances compared by reference, so each configured sink is built
+                // once for the loaded configuration.
+                if (!ms_Sinks.ContainsKey(sinkData))
+                {
+                    ILogSink logSink = CreateSink(sinkData);
+                    ms_Sinks.Add(sinkData, logSink);
+                }
 
-            return (ILogSink)ms_Sinks[sinkData];
+                return (ILogSink)ms_Sinks[sinkData];
+            }
         }
 
         /// <summary>
@@ -66,5 +68,7 @@ namespace Zallaro.Flower.Logging.Sinks
         }
 
         private static Hashtable ms_Sinks = null;
+
+        private static readonly object ms_Lock = new object();
 	}
 }
