@@ -169,6 +169,10 @@ namespace Zallaro.Flower.Facade
 	            strBuilder.Append(string.Format(sqlForPageDigitalClob,
 	                              pageALayOut, pageALayOutOrg, pageVLayOut, pageVLayOutOrg, pagePLayOut, pagePLayOutOrg, pageTLayOut, pageTLayOutOrg));
 	        }
+	        else if (ApplicationConfig.DatabaseType != "SQLServer")
+	        {
+	            strBuilder.Append("\r\nCOMMIT;\r\nEND;");
+	        }
 
 	        if (strBuilder != null && strBuilder.Length > 0)
 	        {
@@ -211,6 +215,12 @@ namespace Zallaro.Flower.Facade
 	                step = totalLength - i;
 	                step = step > subLength ? subLength : step;
 	                temPageData = page_layout.Substring(i, step);
+	                int trailingQuotes = temPageData.Length - temPageData.TrimEnd('\'').Length;
+	                if (trailingQuotes % 2 == 1)
+	                {
+	                    step -= 1;
+	                    temPageData = page_layout.Substring(i, step);
+	                }
 	                // Each chunk is appended to the column's current value, so the chunks must run
 	                // in order and onto a column that starts empty or is meant to be extended.
 	                NClobSQL.Append(string.Format(sqlClobFrag, paraName, temPageData, fieldName, EscapeSqlLiteral(formKind), EscapeSqlLiteral(pageType)));
@@ -288,8 +298,8 @@ namespace Zallaro.Flower.Facade
 	        // “SET DEFINE OFF;”用于绕开Oracle的变量替换问题。
 	        //如果表单中有绑定SQL的情况，执行语句的时候会让你输入这个SQL语句中的参数，上面语句是处理这个问题的
 	        strBuilder.Append("\r\nSET DEFINE OFF;");
-	        // The block opened here is closed by the body or the layout block. The header alone is
-	        // not a complete PL/SQL unit.
+	        // The block opened here is closed by the layout block, or else by the COMMIT; END;
+	        // appended after the body. The header alone is not a complete PL/SQL unit.
 	        strBuilder.Append("\r\nDECLARE v_flag number default 0;");
 	        strBuilder.Append("\r\nBEGIN");
 	        strBuilder.Append("\r\n    BEGIN");
