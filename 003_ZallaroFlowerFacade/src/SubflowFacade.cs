@@ -2207,9 +2207,10 @@ namespace Zallaro.Flower.Facade
                 }
                 catch (Exception ex)
                 {
-                    // Failures are logged and mailed, but a result is still built and returned.
+                    // Failures are logged and mailed, and an empty result with no form number is returned.
                     message = string.Format("Failed to {0}.\r\n(MainFormKind={1}; MainFormNo={2}; MainItemNo={3}; SubFormKind={4}; SubFormNo={5}; SubItemNo={6};)\r\n{7}", joinActionDesc, mainFormKind, mainFormNo, mainItemNo, subFormKind, subFormNo, subItemNo, ex.ToString());
                     WriteErrorLog(subFormKind, message);
+                    return result;
                 }
             }
 
