@@ -18,9 +18,13 @@ namespace Zallaro.Flower.SystemFramework
 
 		static ConnectionPoolEnterprise()
 		{
-			// Cast with "as" yields null if the section is not a NameValueCollection, so
-			// GetConnectionPool may return null.
-			m_connectionPool = ConfigurationManager.GetSection("connectionStrings") as NameValueCollection;
+			// Copies each entry of the connectionStrings section into a name/value collection,
+			// keyed by entry name.
+			m_connectionPool = new NameValueCollection();
+			foreach (ConnectionStringSettings cs in ConfigurationManager.ConnectionStrings)
+			{
+				m_connectionPool[cs.Name] = cs.ConnectionString;
+			}
 		}
 
 
