@@ -56,8 +56,8 @@ namespace Zallaro.Flower.ApproveModel
 			// Past the checks above, the table holds exactly one row.
 			DataRow drTemp = l_dsEmp.Tables[0].Rows[0];
 
-			// EMP_ID and DEPT_ID are kept untrimmed here, while the other text columns are
-			// trimmed. The id-only constructor trims DEPT_ID, so DepartId can differ between the
+			// EMP_ID is kept untrimmed here, while the other text columns are
+			// trimmed. The id-only constructor does the same, so DepartId matches between the
 			// two constructors for the same row.
 			this.m_strEmpID = drTemp ["EMP_ID"].ToString();
 			this.m_strEmpNo = drTemp ["EMP_NO"].ToString().Trim();
@@ -70,7 +70,7 @@ namespace Zallaro.Flower.ApproveModel
 			this.m_strExtNo = drTemp ["EXT_NO"].ToString().Trim();
 
 			this.m_strSiteCode = drTemp["SITE_CODE"].ToString().Trim();
-			this.m_strDepartId = drTemp ["DEPT_ID"].ToString();
+			this.m_strDepartId = drTemp ["DEPT_ID"].ToString().Trim();
 			this.m_strJobDesc = drTemp ["JOB_DESC"].ToString().Trim();
 
 			// Null dates are skipped, so EntryDate and DimissionDate stay DateTime.MinValue when
