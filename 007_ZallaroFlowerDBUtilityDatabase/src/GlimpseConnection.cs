@@ -364,8 +364,7 @@ namespace Zallaro.Flower.DBUtility.Database
 
             if (returnValueType == ReturnValueType.DataSet)
             {
-                // In DataSet mode parameters get the null-to-DBNull conversion. In reader mode
-                // below they are added as given.
+                // In both modes null input values are turned into DBNull.
                 ret = this.ExecuteStoreProcedure(spName, paras);
             }
             else
@@ -380,6 +379,11 @@ namespace Zallaro.Flower.DBUtility.Database
                 {
                     for (int i = 0; i < paras.Length; i++)
                     {
+                        if (paras[i].Direction == ParameterDirection.Input || paras[i].Direction == ParameterDirection.InputOutput)
+                        {
+                            if (paras[i].Value == null)
+                                paras[i].Value = DBNull.Value;
+                        }
                         cmd.Parameters.Add(paras[i]);
                     }
                 }
@@ -387,9 +391,10 @@ namespace Zallaro.Flower.DBUtility.Database
                 {
                     DbDataReader reader = cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
-                    // Parameters are detached before the reader is returned so the caller can
-                    // reuse them. Output values may be read only after the reader is closed.
-                    cmd.Parameters.Clear();
+                    // Parameters are detached once closing the reader closes the connection, so
+                    // output values are populated first and the caller can then reuse them.
+                    // Output values may be read only after the reader is closed.
+                    conn.StateChange += (s, e) => { if (e.CurrentState == ConnectionState.Closed) cmd.Parameters.Clear(); };
                     return reader;
                 }
                 catch
