@@ -348,17 +348,24 @@ namespace Zallaro.Flower.DBUtility.Database
                 //加入参数
                 if (paras != null)
                 {
-                    // Unlike ExecuteStoreProcedureWithDB, null parameter values are not turned
+                    // As in ExecuteStoreProcedureWithDB, null input values are turned
                     // into DBNull here.
                     for (int i = 0; i < paras.Length; i++)
                     {
+                        if (paras[i].Direction == ParameterDirection.Input || paras[i].Direction == ParameterDirection.InputOutput)
+                        {
+                            if (paras[i].Value == null)
+                                paras[i].Value = DBNull.Value;
+                        }
                         mySqlCommand.Parameters.Add(paras[i]);
                     }
                 }
                 try
                 {
                     SqlDataReader mySqlDataReader = mySqlCommand.ExecuteReader(CommandBehavior.CloseConnection);
-                    mySqlCommand.Parameters.Clear();
+                    // Parameters are detached once closing the reader closes the connection, so
+                    // output values are populated first.
+                    mySqlConn.StateChange += (s, e) => { if (e.CurrentState == ConnectionState.Closed) mySqlCommand.Parameters.Clear(); };
                     return mySqlDataReader;
                 }
                 catch
