@@ -52,8 +52,8 @@ namespace Zallaro.Flower.FormEngine
             //循环激活符合激活条件的审核人员
             while (IsHaveApproveToActive())
             {
-                // IsHaveApproveToActive and GetNextWaitingActiveApprove apply different rules. The
-                // loop can pick a record that the first check did not have in mind.
+                // GetNextWaitingActiveApprove applies the group rule of IsHaveApproveToActive, so
+                // while a record is under approval only its own group is picked.
                 FormApprove formApprove = GetNextWaitingActiveApprove();
                 if (formApprove == null)
                 {
@@ -133,11 +133,15 @@ namespace Zallaro.Flower.FormEngine
             // If no record matches, the variable still holds the last item scanned, so the caller
             // may get a record whose status is neither "W" nor "D". It is null only for an empty
             // list.
+            FormApprove underApproveRecord = m_Engine.FormApproveList.FormApproves.FirstOrDefault(p => p.ApproveStatus == "U");
             FormApprove objFirstWaitingApprove = null;
             for (int i = 0; i < m_Engine.FormApproveList.Count; i++)
             {
                 objFirstWaitingApprove = m_Engine.FormApproveList[i];
                 if (objFirstWaitingApprove != null
+                    && (underApproveRecord == null
+                        || (objFirstWaitingApprove.ApproveSerial == underApproveRecord.ApproveSerial
+                            && objFirstWaitingApprove.ApproveStatus == "W"))
                     && (objFirstWaitingApprove.ApproveStatus == "W"
                         || objFirstWaitingApprove.ApproveStatus == "D"))
                 {
