@@ -144,7 +144,7 @@ namespace Zallaro.Flower.FormEngine.CommonBase
         /// <summary>
         /// 子流程撤销
         /// </summary>
-        public static int EVENT_SUBFLOW_WITHDRAW = 23;
+        public static int EVENT_SUBFLOW_WITHDRAW = 26;
 
         /// <summary>
         /// 子流程撤回
