@@ -521,9 +521,8 @@ namespace Zallaro.Flower.FormEngine.DataAccess
 					//use reflect to get instance's value
 					Type workInstance = this.GetType();
 					string strPropertyName = m_hashFields[p_strSynFields[i]].ToString();
-					// A property whose value is null throws here, because ToString is called on
-					// the result.
-					string strFieldValue = workInstance.GetProperty(strPropertyName).GetValue(this,new object[]{}).ToString();
+					// A property whose value is null is written as an empty string.
+					string strFieldValue = Convert.ToString(workInstance.GetProperty(strPropertyName).GetValue(this,new object[]{}));
 					// Doubling single quotes keeps a value such as O'Neil inside the N'...'
 					// literal, so it becomes N'O''Neil'.
 					strSetField += p_strSynFields[i] + "=N'" + strFieldValue.Replace("'", "''") + "',";
