@@ -110,9 +110,9 @@ namespace Zallaro.Flower.FormEngine.DataAccess
 			get { return (this.m_lifeCycle); }
 			set 
 			{
-				// Throws when the current life cycle is still null, which is the case for a header
-				// built by a constructor before InstallData runs.
-				if (this.m_lifeCycle.CompareTo(value) != 0)
+				// A null current life cycle, which is the case for a header built by a constructor
+				// before InstallData runs, is always replaced.
+				if (this.m_lifeCycle == null || this.m_lifeCycle.CompareTo(value) != 0)
 				{
 					this.m_lifeCycle = value;
 				}
