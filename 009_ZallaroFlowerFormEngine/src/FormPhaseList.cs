@@ -96,7 +96,7 @@ namespace Zallaro.Flower.FormEngine
                         if (phaseID != m_strCurrentPhaseId)
                         {
                             // NOTE：this must be here
-                            if (m_strCurrentPhaseId != "")
+                            if (m_listFormPhase.Count > 0)
                             {
                                 objCurrentFormPhase = new FormPhase();
                                 objCurrentRuleList = new PhaseRuleList();
@@ -213,9 +213,11 @@ namespace Zallaro.Flower.FormEngine
                 blnFlag = true;
             }
 
-            // If the DataSet is null, this call throws even though the check above allows for
-            // null.
-            dstDataSet.Dispose();
+            // The DataSet is released only when one was returned.
+            if (null != dstDataSet)
+            {
+                dstDataSet.Dispose();
+            }
             return blnFlag;
         }
 
