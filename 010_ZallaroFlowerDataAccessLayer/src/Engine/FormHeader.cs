@@ -588,7 +588,7 @@ namespace Zallaro.Flower.DataAccessLayer.Engine
             paramArr[2].Direction = ParameterDirection.Output;
             paramArr[2].SqlDbType = SqlDbType.NVarChar;
             // An output parameter starts as NULL, and the procedure supplies the value.
-            paramArr[2].Value = SqlString.Null;
+            paramArr[2].Value = DBNull.Value;
 
             Connection con = new Connection(this.m_databaseType);
             con.ExecuteStoreProcedureNonQuery("usp_System_GetFormVersion", paramArr);
