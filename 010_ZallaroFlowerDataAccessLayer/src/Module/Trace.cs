@@ -452,9 +452,9 @@ namespace Zallaro.Flower.DataAccessLayer.Module
             // The same status rewriting as the paged list, so downloaded rows are filtered the
             // same way as the paged screen.
             formStatus = formStatus.ResumeSingleQuotation().ToSqlListString();
-            // Eleven slots, all filled below, so the applicant and department filters are
+            // Twelve slots, all filled below, so the applicant and department filters are
             // included, unlike the apply download.
-            SqlParameter[] parameters = new SqlParameter[11];
+            SqlParameter[] parameters = new SqlParameter[12];
 
             parameters[0] = new SqlParameter();
             parameters[0].ParameterName = "@p_strEmp_ID";
@@ -523,6 +523,12 @@ namespace Zallaro.Flower.DataAccessLayer.Module
             parameters[10].Direction = ParameterDirection.Input;
             parameters[10].SqlDbType = SqlDbType.NVarChar;
             parameters[10].Value = sortDirection;
+
+            parameters[11] = new SqlParameter();
+            parameters[11].ParameterName = "@p_isShowCurrentApprove";
+            parameters[11].Direction = ParameterDirection.Input;
+            parameters[11].SqlDbType = SqlDbType.NVarChar;
+            parameters[11].Value = isShowCurrentApprover;
 
             Connection Conn = new Connection();
             DataSet ds = Conn.ExecuteStoreProcedure("sp_Facade_TraceApproveListByEmpID_DownLoad", parameters);
