@@ -344,12 +344,18 @@ namespace Zallaro.Flower.DBUtility.Database
             Oracle.DataAccess.Client.OracleCommand cmd = new Oracle.DataAccess.Client.OracleCommand(spName, conn);
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.CommandTimeout = 60;
-            // Parameters are added without the null-to-DBNull conversion used by the DataSet
-            // paths.
+            // As in the DataSet paths, null input values are turned into DBNull.
             if (paras != null)
             {
                 for (int i = 0; i < paras.Length; i++)
                 {
+                    if (paras[i].Direction == ParameterDirection.Input || paras[i].Direction == ParameterDirection.InputOutput)
+                    {
+                        if (paras[i].Value == null)
+                        {
+                            paras[i].Value = DBNull.Value;
+                        }
+                    }
                     cmd.Parameters.Add(paras[i]);
                 }
             }
