@@ -242,8 +242,6 @@ namespace Zallaro.Flower.FormEngine
         /// <returns></returns>
         private bool CheckMainflowPause(FormApprove formApprove)
         {
-            // Never set false, so a normal return always means "go ahead and activate".
-            var isSuccess = true;
             //分支流程等待条件判断，若通过则流程结束
             if (m_fmFormSubflowJoin.ExistJoinSubFlow(formApprove.FormKind, false, true))
             {
@@ -264,7 +262,7 @@ namespace Zallaro.Flower.FormEngine
                     throw new System.Exception(FormStatusType.ActiveRecord.ToString());
                 }
             }
-            return isSuccess;
+            return true;
         }
         #endregion
 

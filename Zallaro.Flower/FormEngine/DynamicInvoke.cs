@@ -266,8 +266,7 @@ namespace Zallaro.Flower.FormEngine
                     dllFullPath = System.IO.Path.Combine(appBase, dllName);
                 }
 
-                Assembly formDLL = null;
-                formDLL = System.Reflection.Assembly.LoadFrom(dllFullPath);
+                Assembly formDLL = System.Reflection.Assembly.LoadFrom(dllFullPath);
                 if (formDLL == null)
                 {
                     string strDescription = "<Form_Kind>" + formKind;

@@ -202,9 +202,9 @@ namespace Zallaro.Flower.FormEngine
             {
                 return 0;
             }
-            int intSerial = this.Count;
+            int intCount = this.Count;
             int maxSerial = 0;
-            for (int i = 0; i < intSerial; i++)
+            for (int i = 0; i < intCount; i++)
             {
                 FormApprove formApprove = this[i];
                 if (null != formApprove)
@@ -228,8 +228,8 @@ namespace Zallaro.Flower.FormEngine
             // The first matching row seeds the minimum whatever its status. Later rows lower it
             // only if their status is U or W. Example: rows (serial 3, A), (2, U), (1, A) give 2.
             int minSerial = 0, intROWS = 0;
-            int intSerial = this.Count;
-            for (int i = 0; i < intSerial; i++)
+            int intCount = this.Count;
+            for (int i = 0; i < intCount; i++)
             {
                 FormApprove formApprove = this[i];
                 if (null != formApprove && formApprove.PhaseId == p_strPhaseId)
@@ -267,8 +267,8 @@ namespace Zallaro.Flower.FormEngine
             // Same pattern as GetMinSerialByPhaseId: the first row in the phase seeds the value
             // whatever its status, and only later U or W rows can raise it.
             int maxSerial = 0, intROWS = 0;
-            int intSerial = this.Count;
-            for (int i = 0; i < intSerial; i++)
+            int intCount = this.Count;
+            for (int i = 0; i < intCount; i++)
             {
                 FormApprove formApprove = this[i];
                 if (null != formApprove && formApprove.PhaseId == p_strPhaseId)

@@ -1637,7 +1637,7 @@ namespace Zallaro.Flower.FormEngine
                 //the send after rejected with a non-empty applyer comment is recorded in the form approve list
                 if (this.InstallApproveList(this.m_strFormKind, this.m_intFormNo, InitFormApproveType.KeepCompletedApprove))
                 {
-                    bool isEmptyApplyerComment = false;
+                    bool hasApplyerCommentRow = false;
                     string applyerComment = "";
                     DataSet ds = (new Zallaro.Flower.DataAccessLayer.Module.Apply()).GetApplyComment(m_strFormKind, m_intFormNo);
                     if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
@@ -1645,7 +1645,7 @@ namespace Zallaro.Flower.FormEngine
                         applyerComment = TableFieldsHelper.GetStringValue((new Zallaro.Flower.DataAccessLayer.Module.Apply()).GetApplyComment(this.m_strFormKind, this.m_intFormNo).Tables[0].Rows[0]["APPLYER_COMMENT"], "");
                         // The flag is set when a comment row exists, even if its text is empty. It
                         // is not set when the comment is blank.
-                        isEmptyApplyerComment = true;
+                        hasApplyerCommentRow = true;
                     }
                     if (!string.IsNullOrEmpty(applyerComment))
                     {
@@ -1687,7 +1687,7 @@ namespace Zallaro.Flower.FormEngine
                     }
                     if (this.m_objFormHeader.FormStatus == FMFormStatus.SAVE)
                     {
-                        if (isEmptyApplyerComment)
+                        if (hasApplyerCommentRow)
                         {
                             FormApprove applyerAgreeApprove = null;
                             //find last applyer
@@ -1991,16 +1991,16 @@ namespace Zallaro.Flower.FormEngine
                 // the rule.
                 if (SameSeqCount > 1)
                 {
-                    bool cacheDone = false;
+                    bool hasLaterRecordInPhase = false;
                     for (int k = 0; k < this.m_listFormApprove.Count; k++)
                     {
                         if (this.m_listFormApprove[k].ApproveSerial > tempSerial && curFormPhase.PhaseId == this.m_listFormApprove[k].PhaseId)
                         {
-                            cacheDone = true;
+                            hasLaterRecordInPhase = true;
                             break;
                         }
                     }
-                    if (!cacheDone)
+                    if (!hasLaterRecordInPhase)
                     {
                         return GetSerialByPhase(curFormPhase, tempSerial);
                     }
@@ -2335,7 +2335,7 @@ namespace Zallaro.Flower.FormEngine
             int countapprover = p_listApprover.Count;
             int lastSerial = -1;
             // The mode is read once per rule and applies to every participant.
-            int applyerminRoleNameMode = SydaDor.GAIA.BPM.Common.BPMCM.BPMCM.BPMCompatibleEntry.ApproverRoleNameMode;
+            int approverRoleNameMode = SydaDor.GAIA.BPM.Common.BPMCM.BPMCM.BPMCompatibleEntry.ApproverRoleNameMode;
             // With no participant resolved, a status E record is written to the store so the empty
             // rule is recorded. It is not added to the in-memory list.
             if (countapprover == 0)
@@ -2394,11 +2394,11 @@ namespace Zallaro.Flower.FormEngine
                         // Role name mode 1 shows the participant role, mode 2 shows the role plus
                         // the phase name in brackets unless they match case-insensitively, and any
                         // other value shows only the phase name.
-                        if (applyerminRoleNameMode == 1)
+                        if (approverRoleNameMode == 1)
                         {
                             tempFormApprove.ApproveRole = pApprover.ApproveRole;
                         }
-                        else if (applyerminRoleNameMode == 2)
+                        else if (approverRoleNameMode == 2)
                         {
                             if (pApprover.ApproveRole.Equals(p_formPhase.PhaseName, StringComparison.CurrentCultureIgnoreCase))
                             {
@@ -2409,7 +2409,7 @@ namespace Zallaro.Flower.FormEngine
                                 tempFormApprove.ApproveRole = pApprover.ApproveRole + " (" + p_formPhase.PhaseName + ")";
                             }
                         }
-                        else //applyerminRoleNameMode ==0
+                        else //approverRoleNameMode ==0
                         {
                             tempFormApprove.ApproveRole = p_formPhase.PhaseName;
                         }
@@ -2496,7 +2496,7 @@ namespace Zallaro.Flower.FormEngine
 
         private int ChangeSequenceNo(ApproverList p_approverList, int currentSequenceNo, int addPosition)
         {
-            bool equals = true;
+            bool indexNotFound = true;
             int index = 0;
 
             for (int i = 0; i < p_approverList.Count; i++)
@@ -2510,10 +2510,10 @@ namespace Zallaro.Flower.FormEngine
                     // 1.
                     if (p_approverList[i].SequenceNo == currentSequenceNo)
                     {
-                        if (equals)
+                        if (indexNotFound)
                         {
                             index = i;
-                            equals = false;
+                            indexNotFound = false;
                         }
                     }
 
@@ -2530,10 +2530,10 @@ namespace Zallaro.Flower.FormEngine
                     // base 2, the result is 1,2,4 with the new entry at 3 and index 2.
                     if (p_approverList[i].SequenceNo > currentSequenceNo)
                     {
-                        if (equals)
+                        if (indexNotFound)
                         {
                             index = i;
-                            equals = false;
+                            indexNotFound = false;
                         }
                     }
 
@@ -2546,7 +2546,7 @@ namespace Zallaro.Flower.FormEngine
 
             // When no participant qualifies, the index is the list length and the added employee
             // is appended at the end.
-            if (equals)
+            if (indexNotFound)
             {
                 return p_approverList.Count;
             }
@@ -2658,7 +2658,7 @@ namespace Zallaro.Flower.FormEngine
                                     tempFormApprove.CreateNew();
                                 }
 
-                                int applyerminRoleNameMode = SydaDor.GAIA.BPM.Common.BPMCM.BPMCM.BPMCompatibleEntry.ApproverRoleNameMode;
+                                int approverRoleNameMode = SydaDor.GAIA.BPM.Common.BPMCM.BPMCM.BPMCompatibleEntry.ApproverRoleNameMode;
                                 for (int i = 0; i < listApprover.Count; i++)
                                 {
                                     Approver pApprover = listApprover[i];
@@ -2684,11 +2684,11 @@ namespace Zallaro.Flower.FormEngine
                                         else
                                         {
                                             #region applyer role name mode
-                                            if (applyerminRoleNameMode == 1)
+                                            if (approverRoleNameMode == 1)
                                             {
                                                 tempFormApprove.ApproveRole = pApprover.ApproveRole;
                                             }
-                                            else if (applyerminRoleNameMode == 2)
+                                            else if (approverRoleNameMode == 2)
                                             {
                                                 if (pApprover.ApproveRole.Equals(pFormPhase.PhaseName, StringComparison.CurrentCultureIgnoreCase))
                                                 {
@@ -2699,7 +2699,7 @@ namespace Zallaro.Flower.FormEngine
                                                     tempFormApprove.ApproveRole = pApprover.ApproveRole + " (" + pFormPhase.PhaseName + ")";
                                                 }
                                             }
-                                            else //applyerminRoleNameMode ==0
+                                            else //approverRoleNameMode ==0
                                             {
                                                 tempFormApprove.ApproveRole = pFormPhase.PhaseName;
                                             }
@@ -2791,10 +2791,10 @@ namespace Zallaro.Flower.FormEngine
             {          
                 this.CheckTheSameApprover();
                 object[] args = new object[] { this.m_strFormKind, this.m_intFormNo };
-                ArrayList aessage = new ArrayList();
+                ArrayList actionOutputs = new ArrayList();
                 // The application's before-active action runs only after a successful expansion
                 // and duplicate check. Its messages are collected and not read.
-                DynamicInvoke.InvokeApplicationAction(this.m_strFormKind, this.m_intFormNo, args, "BeforeActiveAction", true, out aessage);
+                DynamicInvoke.InvokeApplicationAction(this.m_strFormKind, this.m_intFormNo, args, "BeforeActiveAction", true, out actionOutputs);
             }
             return true;
         }
@@ -3021,10 +3021,10 @@ namespace Zallaro.Flower.FormEngine
             }
 
 
-            IEnumerator i1 = autoApproveList.GetEnumerator();
-            while (i1.MoveNext())
+            IEnumerator autoApproveEnumerator = autoApproveList.GetEnumerator();
+            while (autoApproveEnumerator.MoveNext())
             {
-                FormApprove tempFormApprove = i1.Current as FormApprove;
+                FormApprove tempFormApprove = autoApproveEnumerator.Current as FormApprove;
                 tempFormApprove.ApproveActor = SystemConst.SYSTEM_EMP_ID;
                 tempFormApprove.ApproveValue = baseFormApprove.ApproveValue;
                 // Auto-approved records copy the agent's value, use the system actor and carry a

@@ -53,8 +53,7 @@ namespace Zallaro.Flower.FormEngine
 
                 try
                 {
-                    Assembly assembly = null;
-                    assembly = Assembly.Load(assemblyName);
+                    Assembly assembly = Assembly.Load(assemblyName);
                     // ignoreCase only affects the type-name lookup, not the cache key.
                     subflow = (ISubflow)assembly.CreateInstance(instanceName, ignoreCase);
                     // A null instance is not cached, so the next call reloads and retries.

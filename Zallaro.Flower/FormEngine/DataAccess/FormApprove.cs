@@ -519,10 +519,10 @@ namespace Zallaro.Flower.FormEngine.DataAccess
 				if(m_hashFields.ContainsKey(p_strSynFields[i]))
 				{
 					//use reflect to get instance's value
-					Type workInstance = this.GetType();
+					Type instanceType = this.GetType();
 					string strPropertyName = m_hashFields[p_strSynFields[i]].ToString();
 					// A property whose value is null is written as an empty string.
-					string strFieldValue = Convert.ToString(workInstance.GetProperty(strPropertyName).GetValue(this,new object[]{}));
+					string strFieldValue = Convert.ToString(instanceType.GetProperty(strPropertyName).GetValue(this,new object[]{}));
 					// Doubling single quotes keeps a value such as O'Neil inside the N'...'
 					// literal, so it becomes N'O''Neil'.
 					strSetField += p_strSynFields[i] + "=N'" + strFieldValue.Replace("'", "''") + "',";

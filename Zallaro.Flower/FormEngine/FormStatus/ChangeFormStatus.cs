@@ -87,7 +87,6 @@ namespace Zallaro.Flower.FormEngine.FormStatus
             if (p_intEvent == FormEngineEvent.EVENT_FM_APPROVE_ACTIVE && p_objSource is FormApprove)
             {
                 FormApprove objFormApprove = (FormApprove)p_objSource;
-                string appValue = ((FormApprove)p_objSource).ApproveValue;
                 if (strCurrentAppValue == "N")
                 {
                     return;
@@ -172,7 +171,7 @@ namespace Zallaro.Flower.FormEngine.FormStatus
                     //分派拒绝，处理状态为已拒接
                     if (m_objFormHeader.FormStatus == FMFormStatus.WAITING_PROCESS)
                     {
-                        string approveType = ((FormApprove)p_objSource).ApproveType;
+                        string approveType = objFormApprove.ApproveType;
                         if (approveType == "D")
                         {
                             // A "D" refusal sets REFUSE without sending any notification.

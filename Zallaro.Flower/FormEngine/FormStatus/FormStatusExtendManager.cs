@@ -63,14 +63,14 @@ namespace Zallaro.Flower.FormEngine.FormStatus
                         EventArgs = formEventArgs
                     });
 
-                string actAdmin = formEventArgs.FormKind;
+                string formKind = formEventArgs.FormKind;
                 int intFormNo = formEventArgs.FormNo;
                 string empID = formEventArgs.Applyer;
-                object[] actParams = new object[] { actAdmin, intFormNo, empID };
+                object[] actParams = new object[] { formKind, intFormNo, empID };
                 System.Collections.ArrayList actOutputs = new System.Collections.ArrayList();
                 // The applicant's ID is passed as the third action parameter; any outputs of this
                 // action are ignored.
-                DynamicInvoke.InvokeApplicationAction(actAdmin, intFormNo, actParams, "AppliedAction", true, out actOutputs, "");
+                DynamicInvoke.InvokeApplicationAction(formKind, intFormNo, actParams, "AppliedAction", true, out actOutputs, "");
             }
             else if (p_intEvent == FormEngineEvent.EVENT_FORM_STATUS_RECALL)
             {
@@ -106,13 +106,13 @@ namespace Zallaro.Flower.FormEngine.FormStatus
 
                 string msg = "";
 
-                string actAdmin = formEventArgs.FormKind;
+                string formKind = formEventArgs.FormKind;
                 int intFormNo = formEventArgs.FormNo;
                 // Save passes an empty string where waiting-approve passes the applicant.
-                object[] actParams = new object[] { actAdmin, intFormNo, string.Empty };
+                object[] actParams = new object[] { formKind, intFormNo, string.Empty };
                 System.Collections.ArrayList actOutputs = new System.Collections.ArrayList();
 
-                DynamicInvoke.InvokeApplicationAction(actAdmin, intFormNo, actParams, "AfterSaveAction", true, out actOutputs, "");
+                DynamicInvoke.InvokeApplicationAction(formKind, intFormNo, actParams, "AfterSaveAction", true, out actOutputs, "");
 
                 // A handler that returns false gives an object array whose first element is its
                 // message (a null one makes ToString throw); a load or call failure gives the
@@ -155,9 +155,7 @@ namespace Zallaro.Flower.FormEngine.FormStatus
                 EventArgs = eventArgs
             });
 
-            bool result = CallStatusNotifySP(tmpList);
-
-            return result;
+            return CallStatusNotifySP(tmpList);
         }
 
         /// <summary>
@@ -212,14 +210,14 @@ namespace Zallaro.Flower.FormEngine.FormStatus
                         }
                         catch (Exception ex)
                         {
-                            bool flag = true;
+                            bool shouldLog = true;
 
                             // A SqlException with State 125 is rethrown without an error log
                             // entry; every other failure is logged first.
                             if (ex is SqlException)
-                                flag = (((SqlException)ex).State == 125) ? false : true;
+                                shouldLog = (((SqlException)ex).State == 125) ? false : true;
 
-                            if (flag)
+                            if (shouldLog)
                             {
                                 logMessage = string.Format("Execute the method(ExecStatusActionSP) failed. {0}. ErrorMessage: {1}", formDetail, ex.ToString());
                                 BPMLogHelper.Error(BPMSubModule.ActionType, "ExecStatusActionSP", IdHelper.New(), logMessage);
