@@ -460,7 +460,7 @@ namespace Zallaro.Flower.Facade
             int invokeResult = SystemFacade.InvokeApplication(p_strFormKind, p_intFormNo, parameterArray, "BeforeAppliedAction", out beforeAppliedActionOutputs, string.Empty);
             // A handler that returns false reports (message, false) and vetoes the start, as for
             // BeforeApproveAction; a handler that fails reports its error text.
-            if (invokeResult == 0 || beforeAppliedActionOutputs.OfType<object[]>().Any(p => !(bool)p[1]))
+            if (invokeResult == (int)InvokeResult.Failed || beforeAppliedActionOutputs.OfType<object[]>().Any(p => !(bool)p[1]))
             {
                 resultMessage = string.Join(Environment.NewLine, beforeAppliedActionOutputs.Cast<object>().Select(p => p is object[] ? ((object[])p)[0] : p));
                 return false;
@@ -684,8 +684,6 @@ namespace Zallaro.Flower.Facade
         public bool AddApproverbyAdmin(string p_strFormApproveId, string p_strFormPhaseId, string p_strOperator,
             string p_strApprover, int p_intSerial, string p_strRoleName, string p_strAddApproveType, bool p_boolChangeApproveSerial, string p_strAddReason)
         {
-            bool boolResult = true;
-
             KernelEngine engine = new KernelEngine();
 
             if (p_strRoleName == null || p_strRoleName.Trim() == "")
@@ -704,7 +702,7 @@ namespace Zallaro.Flower.Facade
                 return false;
             }
 
-            return boolResult;
+            return true;
         }
 
         /// <summary>
@@ -765,15 +763,15 @@ namespace Zallaro.Flower.Facade
         {
             DataSet dSetResult = _formApproveDAL.GetPhaseCanBeReturn(formApproveID);
 
-            ICollection<string> transferProposalIDList = new List<string>();
+            ICollection<string> returnableApproveIdList = new List<string>();
             if (dSetResult != null && dSetResult.Tables.Count > 0 && dSetResult.Tables[0].Rows.Count > 0)
             {
                 foreach (DataRow dRow in dSetResult.Tables[0].Rows)
                 {
-                    transferProposalIDList.Add(TableFieldsHelper.GetStringValue(dRow["FORM_APPROVE_ID"],""));
+                    returnableApproveIdList.Add(TableFieldsHelper.GetStringValue(dRow["FORM_APPROVE_ID"],""));
                 }
             }
-            return transferProposalIDList;
+            return returnableApproveIdList;
         }
 
         /// <summary>
@@ -937,7 +935,6 @@ namespace Zallaro.Flower.Facade
 
         public bool CloseForm(string p_strFormKind, int p_intFormNo)
         {
-            bool _bResult = false;
             if (string.IsNullOrWhiteSpace(p_strFormKind))
                 return false;
 
@@ -960,8 +957,7 @@ namespace Zallaro.Flower.Facade
                     ISubflow subflow = SubflowFactory.Create(p_strFormKind, true);
                     subflow.JoinSubflow(subflowParam);
                 }
-                _bResult = true;
-                return _bResult;
+                return true;
             }
             catch
             {
@@ -1005,24 +1001,24 @@ namespace Zallaro.Flower.Facade
                 if (string.Equals(SydaDor.GAIA.CCM.Current.MiscEntry.SiteCode, strSite, StringComparison.OrdinalIgnoreCase)) return;
             }
 
-            string p_url = string.Empty;
-            string p_result = string.Empty;
+            string reboundServiceUrl = string.Empty;
+            string logMessage = string.Empty;
 
             if (strSite != null && strSite.Length > 0)
             {
-                foreach (string stemp in p_strFormApproveID.Split(';'))
+                foreach (string formApproveId in p_strFormApproveID.Split(';'))
                 {
-                    if (CheckGlobalWork(stemp))
+                    if (CheckGlobalWork(formApproveId))
                     {
-                        p_url = GlobalGetSystemInformation(strSite, "REBOUND_SERVICE");
-                        if (string.IsNullOrWhiteSpace(p_url))
+                        reboundServiceUrl = GlobalGetSystemInformation(strSite, "REBOUND_SERVICE");
+                        if (string.IsNullOrWhiteSpace(reboundServiceUrl))
                         {
-                            p_result = string.Format(
+                            logMessage = string.Format(
                                 "{0} Call GlobalWorkRebound failed: Can not find the web service path of site: {1}, parameters:{2}",
-                                DateTime.Now, strSite, stemp);
+                                DateTime.Now, strSite, formApproveId);
                             BPMLogHelper.Error(BPMSubModule.FormHelper, typeof(EngineFacade).ToString(), IdHelper.New(),
-                                p_result);
-                            throw new Exception(p_result);
+                                logMessage);
+                            throw new Exception(logMessage);
                         }
 
                         object result;
@@ -1031,35 +1027,35 @@ namespace Zallaro.Flower.Facade
                         {
                             string sourceSiteCode = SydaDor.GAIA.CCM.Current.MiscEntry.SiteCode;
                             Zallaro.Flower.Facade.GlobalWS.GlobalWS ws = new Zallaro.Flower.Facade.GlobalWS.GlobalWS();
-                            ws.Url = p_url;
-                            result = ws.UpdateGlobalWork(stemp, sourceSiteCode);
+                            ws.Url = reboundServiceUrl;
+                            result = ws.UpdateGlobalWork(formApproveId, sourceSiteCode);
                         }
                         catch (Exception exError)
                         {
-                            p_result = string.Format(
+                            logMessage = string.Format(
                                 "{0} Call GlobalWorkRebound failed: site: {1}, parameters:{2}. {3}",
-                                DateTime.Now, strSite, stemp, exError.ToString());
+                                DateTime.Now, strSite, formApproveId, exError.ToString());
                             BPMLogHelper.Error(BPMSubModule.FormHelper, typeof(EngineFacade).ToString(), IdHelper.New(),
-                                p_result);
+                                logMessage);
                             throw;
                         }
 
                         if ((bool)result)
                         {
-                            p_result = string.Format(
+                            logMessage = string.Format(
                                 "{0} Call GlobalWorkRebound successfully: site:{1}, parameters:{2}",
-                                DateTime.Now, strSite, stemp);
+                                DateTime.Now, strSite, formApproveId);
                             BPMLogHelper.Info(BPMSubModule.FormHelper, typeof(EngineFacade).ToString(), IdHelper.New(),
-                                p_result);
+                                logMessage);
                         }
                         else
                         {
-                            p_result = string.Format(
+                            logMessage = string.Format(
                                 "{0} Call GlobalWorkRebound failed: site:{1}, parameters:{2}",
-                                DateTime.Now, strSite, stemp);
+                                DateTime.Now, strSite, formApproveId);
                             BPMLogHelper.Error(BPMSubModule.FormHelper, typeof(EngineFacade).ToString(), IdHelper.New(),
-                                p_result);
-                            throw new Exception(p_result);
+                                logMessage);
+                            throw new Exception(logMessage);
                         }
                     }
                 }
@@ -1130,8 +1126,8 @@ namespace Zallaro.Flower.Facade
                     case (int)InvokeResult.Failed:
                         returnMessage = "BeforeApproveAction Failed.";
                         string errorHeader = SystemLogHelper.GetHeaderString();
-                        string parameter_ = ApproveFormParameters(p_strFormKind, p_intFormNo, p_strApproveId, p_strApproveValue, p_strApproveContent, p_strApprover);
-                        errorHeader += "\n<ErrorInfor>Parameters:=" + parameter_ + " || Message:=" + returnMessage + "\n</ErrorInfor>";
+                        string arguments = ApproveFormParameters(p_strFormKind, p_intFormNo, p_strApproveId, p_strApproveValue, p_strApproveContent, p_strApprover);
+                        errorHeader += "\n<ErrorInfor>Parameters:=" + arguments + " || Message:=" + returnMessage + "\n</ErrorInfor>";
                         BPMLogHelper.Error(BPMSubModule.Engine, GetType().FullName, IdHelper.New(), errorHeader);
                         return false;
                     default:
@@ -1362,21 +1358,21 @@ string.Format("Parameter {0} missed at EngineFacade.ApproveForm(...) function. C
             List<string> phaseIdList = CurrentApprovedWorks.Select(works => works.PhaseId).Distinct().ToList();
             foreach (String phaseId in phaseIdList)
             {
-                string returnType = "";
+                string actionDescription = "";
                 if((formStatus == FormStatusType.FinishRecord.ToString()) &&( phaseId != phaseIdList.Last()) && phaseIdList.Count > 1)
                 {
-                    returnType="Phase Action";
+                    actionDescription="Phase Action";
                 }
 
                 FormApprove works = CurrentApprovedWorks.Where(p => p.PhaseId == phaseId).Last();
                 object[] objsArray = new object[6] { p_strFormKind, p_intFormNo, works.FormApproveId, works.ApproveValue, works.ApproveContent, works.ApproveEmpId };
                 if (useLastActiveWork)
                 {
-                    SystemFacade.InvokeFormApplication(p_strFormKind, p_intFormNo, objsArray, "Action", returnType);
+                    SystemFacade.InvokeFormApplication(p_strFormKind, p_intFormNo, objsArray, "Action", actionDescription);
                 }
                 else
                 {
-                    SystemFacade.InvokeApplication(p_strFormKind, p_intFormNo, objsArray, "Action", returnType);
+                    SystemFacade.InvokeApplication(p_strFormKind, p_intFormNo, objsArray, "Action", actionDescription);
                 }
             }
         }

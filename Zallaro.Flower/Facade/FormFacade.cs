@@ -173,9 +173,7 @@ namespace Zallaro.Flower.Facade
                 p_strApproveId = string.Empty;
             }
 
-            int l_intIsAddComment = 0;
-
-            l_intIsAddComment = new Zallaro.Flower.DataAccessLayer.Engine.Form().IsAddComment(p_strFormkind, p_strApproveId, p_strOpinion, p_strAction);
+            int l_intIsAddComment = new Zallaro.Flower.DataAccessLayer.Engine.Form().IsAddComment(p_strFormkind, p_strApproveId, p_strOpinion, p_strAction);
 
             if (l_intIsAddComment != 1)
             {
@@ -190,9 +188,7 @@ namespace Zallaro.Flower.Facade
         {
             if (p_strPhaseId == null) { p_strPhaseId = string.Empty; }
 
-            bool isRequest = m_formApprove.IsRequireCommentByPhase(p_strFormkind, p_strPhaseId, p_strOpinion, p_strAction, null);
-
-            return isRequest;
+            return m_formApprove.IsRequireCommentByPhase(p_strFormkind, p_strPhaseId, p_strOpinion, p_strAction, null);
         }
 
         public int AddNewForm(string strFormKind, string strFormNameLangId, string strFormName, string strSolutionPack, string strFormType, int intLimitTime, int intAlterInterval, int intAutoApproveDays, int intValidDate, string strFormDesc, string strFormDescLangId, string strLaunchMode, string strCulture, string strIsActive, string strIsAgent, string strFormAdmin, int intAgentType, string strSaveForm, int intCloseForm, string strPreviewApproveList, string strPreviewContent, string strBatchProcess, string strNeedApprover, string strIsCrossServer, string strIsCustomForm, string strInquirer, int intApproverLimitTime, int intApproverAlertInterval, int intLayoutType, string strCustomColumnName, int intUIStyle, string strFormLanguages, int intArchiveAfter, string strPageVerType, string strSysHeaderShow, string strSysFooterShow, string strModuleStatus, string strIsCheckFormSecurity, string muid, string strIsAutoBusinessCode, string strBusinessCodeRule, int intIsValidateApprove, string strSegment1, string strSegment2)
@@ -296,7 +292,6 @@ namespace Zallaro.Flower.Facade
         /// <param name="functionButtonList"></param>
         public bool HasMatchToolbarOperate(string formKind, string formPhaseID, string functionId,string operation, ICollection<FormFunctionButtonsModel> functionButtonList)
         {
-            bool result = false;
             FormFunctionButtonsModel button = functionButtonList.Where(p => p.FormKind.ToUpper()==formKind.ToUpper() && p.FormPhaseId.ToUpper()==formPhaseID.ToUpper() && p.FunctionId.ToUpper()==functionId.ToUpper()).FirstOrDefault();
             if (button == null)
             {
@@ -304,8 +299,7 @@ namespace Zallaro.Flower.Facade
                 if (button == null)
                     button = functionButtonList.Where(p => p.FormKind == "*" && p.FormPhaseId == "*" && p.FunctionId.ToUpper() == functionId.ToUpper()).FirstOrDefault();
             }
-            result=IsMatchButtonOperate(button, operation);
-            return result;
+            return IsMatchButtonOperate(button, operation);
         }
 
         /// <summary>

@@ -209,8 +209,7 @@ namespace Zallaro.Flower.Facade
         /// </summary>
         private bool AddTaskToDB(string p_strFormKind, int p_intFormNo, string p_strFormApproveID, MailType p_strMailType, string p_strSendID, string p_strReceiverID)
         {
-            string tempMailType = string.Empty;
-            tempMailType = GetMailType(p_strMailType);
+            string tempMailType = GetMailType(p_strMailType);
             if (string.IsNullOrWhiteSpace(tempMailType))
             {
                 return false;
@@ -221,19 +220,18 @@ namespace Zallaro.Flower.Facade
             string strSenderMail = null;
             if (!string.IsNullOrEmpty(p_strSendID))
             {
-                strSenderMail = p_strSendID.ToString();
+                strSenderMail = p_strSendID;
             }
             if (!string.IsNullOrEmpty(p_strReceiverID))
             {
-                strReceiverMail = p_strReceiverID.ToString();
+                strReceiverMail = p_strReceiverID;
             }
             return m_InfoDal.SendMail(p_strFormKind, p_intFormNo, p_strFormApproveID, tempMailType, strSenderMail, strReceiverMail, "");
         }
 
         private bool AddTaskToDB(string p_strFormKind, int p_intFormNo, string p_strFormApproveID, MailType p_strMailType, string p_strSendID, string p_strReceiverID, string p_strCCReason)
         {
-            string tempMailType = "";
-            tempMailType = GetMailType(p_strMailType);
+            string tempMailType = GetMailType(p_strMailType);
             // Compares with "" rather than whitespace; GetMailType returns only empty or a fixed
             // code, so both overloads behave alike.
             if (tempMailType == "")
@@ -245,11 +243,11 @@ namespace Zallaro.Flower.Facade
             string strSenderMail = null;
             if (!string.IsNullOrEmpty(p_strSendID))
             {
-                strSenderMail = p_strSendID.ToString();
+                strSenderMail = p_strSendID;
             }
             if (!string.IsNullOrEmpty(p_strReceiverID))
             {
-                strReceiverMail = p_strReceiverID.ToString();
+                strReceiverMail = p_strReceiverID;
             }
             return m_InfoDal.SendMail(p_strFormKind, p_intFormNo, p_strFormApproveID, tempMailType, strSenderMail, strReceiverMail, p_strCCReason);
         }

@@ -666,7 +666,7 @@ namespace Zallaro.Flower.Facade
             string mainFormPhaseId = string.Empty;
             string subFormKind = string.Empty;
             string subApplyer = string.Empty;
-            string applyerOU;
+            string logMessage;
             try
             {
                 string muid = _fmFormHeader.GetMuid(mainFormKind, mainFormNo);
@@ -755,13 +755,13 @@ namespace Zallaro.Flower.Facade
                     // returned.
                     if (employeeSet.Tables[0].Rows.Count > 0)
                     {
-                        applyerOU = string.Format("Resolve the applicant successfully.\r\n(MainFormKind:={0}; MainFormNo:={1}; MainFormPhaseID:={2}; SubApplyerType:={3}; SubApplyerPara:={4}; SubFormKind:={5}; SubApplyer:={6};)", mainFormKind, mainFormNo, mainFormPhaseId, subApplyerType, subApplyerPara, subFormKind, subApplyer);
-                        WriteInfoLog(applyerOU);
+                        logMessage = string.Format("Resolve the applicant successfully.\r\n(MainFormKind:={0}; MainFormNo:={1}; MainFormPhaseID:={2}; SubApplyerType:={3}; SubApplyerPara:={4}; SubFormKind:={5}; SubApplyer:={6};)", mainFormKind, mainFormNo, mainFormPhaseId, subApplyerType, subApplyerPara, subFormKind, subApplyer);
+                        WriteInfoLog(logMessage);
                     }
                     else
                     {
-                        applyerOU = string.Format("The applicant does not exist.\r\n(MainFormKind:={0}; MainFormNo:={1}; MainFormPhaseID:={2}; SubApplyerType:={3}; SubApplyerPara:={4}; SubFormKind:={5}; SubApplyer:={6};)", mainFormKind, mainFormNo, mainFormPhaseId, subApplyerType, subApplyerPara, subFormKind, subApplyer);
-                        WriteErrorLog(subFormKind, applyerOU);
+                        logMessage = string.Format("The applicant does not exist.\r\n(MainFormKind:={0}; MainFormNo:={1}; MainFormPhaseID:={2}; SubApplyerType:={3}; SubApplyerPara:={4}; SubFormKind:={5}; SubApplyer:={6};)", mainFormKind, mainFormNo, mainFormPhaseId, subApplyerType, subApplyerPara, subFormKind, subApplyer);
+                        WriteErrorLog(subFormKind, logMessage);
                     }
                     #endregion
                 }
@@ -815,8 +815,8 @@ namespace Zallaro.Flower.Facade
                     }
                 }
                 // Merges the current phases with the approve record's phase, without duplicates.
-                ICollection<string> fmFormApproveEntities = _fmFormApprove.GetCurrentFormPhaseID(mainFormKind, mainFormNo, false, false);
-                mainFormPhaseIdList = mainFormPhaseIdList.Union(fmFormApproveEntities).ToList();
+                ICollection<string> currentFormPhaseIds = _fmFormApprove.GetCurrentFormPhaseID(mainFormKind, mainFormNo, false, false);
+                mainFormPhaseIdList = mainFormPhaseIdList.Union(currentFormPhaseIds).ToList();
 
 
                 // 已完成审核的流程或否决，即没有下一阶段的情况，没有下一阶段存在空阶段，是为了处理手动创建子流程时通过自定义表单规则创建的特殊延迟流程
@@ -1031,9 +1031,9 @@ namespace Zallaro.Flower.Facade
                                 subParamModel.FormNo = subFormNo;
                                 // A finished child that is still waiting on its own join
                                 // conditions ends the loop. Later children are not processed.
-                                bool result2 = CheckWaitJoinConditionByMain(subParamModel, null, false, RelativeStatusType.All, true);
+                                bool isWaitingForJoin = CheckWaitJoinConditionByMain(subParamModel, null, false, RelativeStatusType.All, true);
                                 // 子流程会签失败返回待定
-                                if (result2)
+                                if (isWaitingForJoin)
                                 {
                                     break;
                                 }
@@ -1275,9 +1275,8 @@ namespace Zallaro.Flower.Facade
                     if (!fmFormSubflowJoinEntities.IsNullOrEmpty())
                     {
                         // 获取子流程的单据名称
-                        string mainFormName = _fmFormList.GetFormName(subFormKind);
-                        // The introduction uses the child's name, despite the variable's name.
-                        string subFormNoIntroduce = string.Format("{0} No.{1}", mainFormName, subFormNo);
+                        string subFormName = _fmFormList.GetFormName(subFormKind);
+                        string subFormNoIntroduce = string.Format("{0} No.{1}", subFormName, subFormNo);
 
                         // 主流程已经检查失败的情况不再检查避免死循环
                         if (mainFormStatusType != FormStatusType.Approving)
@@ -1416,13 +1415,13 @@ namespace Zallaro.Flower.Facade
                 }
 
                 #region 查主表单源数据（主表单）
-                bool flag1 = false;
+                bool hasSourceRowsQuery = false;
                 DataSet set = new DataSet();
                 string sourceTable = string.Empty;
                 string currentSql = string.Empty;
                 if (!subflowMappingEntitiesG2.IsNullOrEmpty())
                 {
-                    flag1 = true;
+                    hasSourceRowsQuery = true;
                     foreach (FmFormSubflowMappingEntity subflowMappingEntity in subflowMappingEntitiesG2)
                     {
                         // 初始化表名
@@ -1448,18 +1447,18 @@ namespace Zallaro.Flower.Facade
 
                 }
                 #endregion
-                bool flag2 = false;
+                bool isMappingCreated = false;
                 // Creates one child per source row. If there are no G2 mappings or no rows, a
                 // single child with item 0 is created instead.
-                if (flag1 && set.Tables.Count > 0 && set.Tables[0].Rows.Count > 0)
+                if (hasSourceRowsQuery && set.Tables.Count > 0 && set.Tables[0].Rows.Count > 0)
                 {
-                    foreach (DataRow datarow2 in set.Tables[0].Rows)
+                    foreach (DataRow sourceRow in set.Tables[0].Rows)
                     {
-                        if (datarow2["ITEM_NO"] != DBNull.Value)
+                        if (sourceRow["ITEM_NO"] != DBNull.Value)
                         {
                             // A null or unparsable ITEM_NO keeps the previous row's item number.
                             // This is 0 for the first row.
-                            int.TryParse(datarow2["ITEM_NO"].ToString().Trim(), out subItemNo);
+                            int.TryParse(sourceRow["ITEM_NO"].ToString().Trim(), out subItemNo);
                         }
                         // The item number is kept on paramModel after this method returns.
                         paramModel.ItemNo = subItemNo;
@@ -1476,17 +1475,17 @@ namespace Zallaro.Flower.Facade
                         if (newSubNo > 0)
                         {
                             // 待创建的子批单据主表与主批单据独立表字段映射
-                            flag2 = CreateEmptyStartSubflowData(mainFormKind, mainFormNo, subFormKind, newSubNo, subApplyer, isSubCustomForm, subflowMappingEntitiesG2, true);
+                            isMappingCreated = CreateEmptyStartSubflowData(mainFormKind, mainFormNo, subFormKind, newSubNo, subApplyer, isSubCustomForm, subflowMappingEntitiesG2, true);
                             // Stops creating further children at the first failed mapping.
                             // Children already created stay in the instance list.
-                            if (!flag2)
+                            if (!isMappingCreated)
                             {
                                 break;
                             }
 
                             // 待创建的子批单据主表与已存在的子批单据字段映射
-                            flag2 = CreateEmptyStartSubflowData(mainFormKind, mainFormNo, subFormKind, newSubNo, subApplyer, isSubCustomForm, subflowMappingEntitiesG3, false);
-                            if (!flag2)
+                            isMappingCreated = CreateEmptyStartSubflowData(mainFormKind, mainFormNo, subFormKind, newSubNo, subApplyer, isSubCustomForm, subflowMappingEntitiesG3, false);
+                            if (!isMappingCreated)
                             {
                                 break;
                             }
@@ -1509,15 +1508,15 @@ namespace Zallaro.Flower.Facade
                     if (newSubNo > 0)
                     {
                         // 待创建的子批单据与主批单据字段映射
-                        flag2 = CreateEmptyStartSubflowData(mainFormKind, mainFormNo, subFormKind, newSubNo, subApplyer, isSubCustomForm, subflowMappingEntitiesG1, false);
+                        isMappingCreated = CreateEmptyStartSubflowData(mainFormKind, mainFormNo, subFormKind, newSubNo, subApplyer, isSubCustomForm, subflowMappingEntitiesG1, false);
 
                         // 待创建的子批单据主表与已存在的子批单据字段映射
-                        flag2 = flag2 && CreateEmptyStartSubflowData(mainFormKind, mainFormNo, subFormKind, newSubNo, subApplyer, isSubCustomForm, subflowMappingEntitiesG3, false);
+                        isMappingCreated = isMappingCreated && CreateEmptyStartSubflowData(mainFormKind, mainFormNo, subFormKind, newSubNo, subApplyer, isSubCustomForm, subflowMappingEntitiesG3, false);
                     }
                 }
 
                 // 按映射关系同步已创建的子批单据数据
-                if (isMappingExist && flag2)
+                if (isMappingExist && isMappingCreated)
                 {
                     foreach (FormSubflowInstance formSubflowInstance in _formSubflowInstanceList)
                     {
@@ -1789,16 +1788,16 @@ namespace Zallaro.Flower.Facade
                 result = MappingJoinSubflowDataBySub(paramModel);
             }
 
-            ICollection<FormSubflowInstance> formSubflowInstanceList2 = new List<FormSubflowInstance>();
+            ICollection<FormSubflowInstance> byMainInstances = new List<FormSubflowInstance>();
 
             if (CheckJoinConditionByMain(paramModel, null, true, RelativeStatusType.Continue))
             {
-                formSubflowInstanceList2 = MappingJoinSubflowDataByMain(paramModel);
+                byMainInstances = MappingJoinSubflowDataByMain(paramModel);
             }
 
             // Combines the sub-led and main-led results. Duplicates are removed only as far as
             // FormSubflowInstance equality allows.
-            return result.Union(formSubflowInstanceList2).Distinct().ToList();
+            return result.Union(byMainInstances).Distinct().ToList();
         }
 
         /// <summary>
@@ -1915,9 +1914,9 @@ namespace Zallaro.Flower.Facade
             ICollection<FmFormSubflowInstanceEntity> subFormSubflowInstanceEntities = _fmFormSubflowInstance.QueryEntities(mainFormKind, mainFormNo, muid, false, false, false, true);
             if (!subFormSubflowInstanceEntities.IsNullOrEmpty())
             {
-                string subFormStatus = _fmFormHeader.GetFormStatus(mainFormKind, mainFormNo);
-                FormStatusType subFormStatusType = FormStatusType.Draft;
-                if (Enum.TryParse<FormStatusType>(subFormStatus, true, out subFormStatusType))
+                string mainFormStatus = _fmFormHeader.GetFormStatus(mainFormKind, mainFormNo);
+                FormStatusType mainFormStatusType = FormStatusType.Draft;
+                if (Enum.TryParse<FormStatusType>(mainFormStatus, true, out mainFormStatusType))
                 {
                     bool isCustomForm = _fmFormList.IsCustomForm(mainFormKind);
                     ICollection<string> mainFormPhaseIdList = new List<string>();
@@ -1931,7 +1930,7 @@ namespace Zallaro.Flower.Facade
                     }
                     // The empty phase is added only for a finished form, so conditions on the end
                     // of the flow are included.
-                    if (subFormStatusType == FormStatusType.Finished)
+                    if (mainFormStatusType == FormStatusType.Finished)
                     {
                         mainFormPhaseIdList.Add(string.Empty);
                     }
@@ -2042,18 +2041,18 @@ namespace Zallaro.Flower.Facade
                 try
                 {
                     // 出错的时候打印
-                    int mainFormNo2 = 0;
-                    int mainItemNo2 = 0;
-                    int subFormNo2 = 0;
-                    int subItemNo2 = 0;
+                    int sourceFormNo = 0;
+                    int sourceItemNo = 0;
+                    int destinationFormNo = 0;
+                    int destinationItemNo = 0;
                     bool isNeedFormItem = false;
                     string mappingPhaseId = string.Empty;
                     string sourceTable = string.Empty;
-                    string sourceTableTarget = string.Empty;
+                    string itemJoinSql = string.Empty;
                     string destinationTable = string.Empty;
                     string timestampSql = string.Empty;
                     string mappingSetSql = string.Empty;
-                    string whereFormNoSql = string.Empty;
+                    string whereSourceItemNoSql = string.Empty;
                     string whereItemNoSql = string.Empty;
 
                     List<string> dFieldList = new List<string>();
@@ -2090,14 +2089,14 @@ namespace Zallaro.Flower.Facade
                                 }
 
                                 // 更新子批单据
-                                sqlCriteria += string.Format(" update {0} set {1} {2} from {3} mainform,{0} where mainform.form_no = {4} {5} and {0}.form_no = {6} {7} {8};", destinationTable, mappingSetSql, timestampSql, sourceTable, mainFormNo2, whereFormNoSql, subFormNo2, whereItemNoSql, sourceTableTarget);
+                                sqlCriteria += string.Format(" update {0} set {1} {2} from {3} mainform,{0} where mainform.form_no = {4} {5} and {0}.form_no = {6} {7} {8};", destinationTable, mappingSetSql, timestampSql, sourceTable, sourceFormNo, whereSourceItemNoSql, destinationFormNo, whereItemNoSql, itemJoinSql);
 
                                 // 再温习一遍变量初始化
                                 mappingSetSql = string.Empty;
                                 timestampSql = string.Empty;
-                                whereFormNoSql = string.Empty;
+                                whereSourceItemNoSql = string.Empty;
                                 whereItemNoSql = string.Empty;
-                                sourceTableTarget = string.Empty;
+                                itemJoinSql = string.Empty;
                             }
 
                             // 赋新值
@@ -2121,18 +2120,18 @@ namespace Zallaro.Flower.Facade
                             // "mainform" alias then reads from the passed sub form and the update
                             // writes into the passed main form. The item-number rule follows the
                             // side that gets written.
-                            subFormNo2 = mainFormNo;
-                            subItemNo2 = mainItemNo;
-                            mainFormNo2 = subFormNo;
-                            mainItemNo2 = subItemNo;
+                            destinationFormNo = mainFormNo;
+                            destinationItemNo = mainItemNo;
+                            sourceFormNo = subFormNo;
+                            sourceItemNo = subItemNo;
                             isNeedFormItem = mainIsCustomForm;
                         }
                         else
                         {
-                            subFormNo2 = subFormNo;
-                            subItemNo2 = subItemNo;
-                            mainFormNo2 = mainFormNo;
-                            mainItemNo2 = mainItemNo;
+                            destinationFormNo = subFormNo;
+                            destinationItemNo = subItemNo;
+                            sourceFormNo = mainFormNo;
+                            sourceItemNo = mainItemNo;
                             isNeedFormItem = subIsCustomForm;
                         }
 
@@ -2158,15 +2157,15 @@ namespace Zallaro.Flower.Facade
                         // no filter.
                         if (isSourceCustomForm && isDestinationCustomForm != false)
                         {
-                            sourceTableTarget = string.Format(" and mainform.item_no = {0}.item_no", destinationTable);
+                            itemJoinSql = string.Format(" and mainform.item_no = {0}.item_no", destinationTable);
                         }
-                        else if (isSourceCustomForm && mainItemNo2 > 0)
+                        else if (isSourceCustomForm && sourceItemNo > 0)
                         {
-                            whereFormNoSql = string.Format(" and mainform.item_no = {0}", mainItemNo2);
+                            whereSourceItemNoSql = string.Format(" and mainform.item_no = {0}", sourceItemNo);
                         }
-                        else if (isDestinationCustomForm && subItemNo2 > 0)
+                        else if (isDestinationCustomForm && destinationItemNo > 0)
                         {
-                            whereItemNoSql = string.Format(" and {0}.item_no = {1}", destinationTable, subItemNo2);
+                            whereItemNoSql = string.Format(" and {0}.item_no = {1}", destinationTable, destinationItemNo);
                         }
 
                         mappingSetSql += string.Format("{0}.{1} = mainform.{2},", destinationTable, destinationField, sourceField);
@@ -2183,7 +2182,7 @@ namespace Zallaro.Flower.Facade
                         }
 
                         // 更新子批单据
-                        sqlCriteria += string.Format(" update {0} set {1} {2} from {3} mainform,{0} where mainform.form_no = {4} {5} and {0}.form_no = {6} {7} {8};", destinationTable, mappingSetSql, timestampSql, sourceTable, mainFormNo2, whereFormNoSql, subFormNo2, whereItemNoSql, sourceTableTarget);
+                        sqlCriteria += string.Format(" update {0} set {1} {2} from {3} mainform,{0} where mainform.form_no = {4} {5} and {0}.form_no = {6} {7} {8};", destinationTable, mappingSetSql, timestampSql, sourceTable, sourceFormNo, whereSourceItemNoSql, destinationFormNo, whereItemNoSql, itemJoinSql);
                     }
 
                     message = string.Format("Begin executing sql to {0}.\r\n(MainFormKind={1}; MainFormNo={2}; MainItemNo={3}; SubFormKind={4}; SubFormNo={5}; SubItemNo={6};)\r\nSQL:{7}", joinActionDesc, mainFormKind, mainFormNo, mainItemNo, subFormKind, subFormNo, subItemNo, sqlCriteria);

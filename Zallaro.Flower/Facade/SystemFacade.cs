@@ -57,22 +57,18 @@ namespace Zallaro.Flower.Facade
         /// <returns>状态信息,1："调用成功返回"，0：如果调用失败则返回最近一次的执行过程中返回的错误信息提示.</returns>
         public static int InvokeFormApplication(string p_strFormKind, int p_intFormNo, object[] p_objParameters, string p_strInterfaceActionName, string p_strActionDescription = "")
         {
-            ArrayList arrOutParas = new ArrayList();
+            ArrayList arrOutParas;
             // Passes false for the submit flag, unlike every InvokeApplication overload, which
             // passes true; the output messages are discarded.
-            int t = DynamicInvoke.InvokeApplicationAction(p_strFormKind, p_intFormNo, p_objParameters, p_strInterfaceActionName, false, out arrOutParas, p_strActionDescription);
-
-            return t;
+            return DynamicInvoke.InvokeApplicationAction(p_strFormKind, p_intFormNo, p_objParameters, p_strInterfaceActionName, false, out arrOutParas, p_strActionDescription);
 
         }
         public static int InvokeApplication(string p_strFormKind, int p_intFormNo, object[] p_objParameters, string p_strInterfaceActionName, string p_strActionDescription = "")
         {
-            ArrayList arrOutParas = new ArrayList();
+            ArrayList arrOutParas;
             // Same call as InvokeFormApplication but with the flag set to true; output messages
             // are dropped here too.
-            int t = DynamicInvoke.InvokeApplicationAction(p_strFormKind, p_intFormNo, p_objParameters, p_strInterfaceActionName, true, out arrOutParas, p_strActionDescription);
-
-            return t;
+            return DynamicInvoke.InvokeApplicationAction(p_strFormKind, p_intFormNo, p_objParameters, p_strInterfaceActionName, true, out arrOutParas, p_strActionDescription);
 
         }
 
@@ -113,9 +109,7 @@ namespace Zallaro.Flower.Facade
         /// </summary>
         public static int InvokeApplication(string p_strFormKind, int p_intFormNo, object[] p_objParameters, string p_strInterfaceActionName, out ArrayList arrOutParas, string p_strActionDescription = "")
         {
-            int t = DynamicInvoke.InvokeApplicationAction(p_strFormKind, p_intFormNo, p_objParameters, p_strInterfaceActionName, true, out arrOutParas, p_strActionDescription);
-
-            return t;
+            return DynamicInvoke.InvokeApplicationAction(p_strFormKind, p_intFormNo, p_objParameters, p_strInterfaceActionName, true, out arrOutParas, p_strActionDescription);
 
         }
     }
