@@ -39,64 +39,64 @@ namespace Zallaro.Flower.FMCondition
 		/// </summary>
 		private static OperSymbol[] LoadOperSymbol()
 		{
-			OperSymbol[] m_ReservedKeySet=new OperSymbol[18];
+			OperSymbol[] operSymbols=new OperSymbol[18];
 			int i=0;
-			m_ReservedKeySet[i]=new OperSymbol("+",2,40);
-			m_ReservedKeySet[i].ID=RESERVED_ADD;
+			operSymbols[i]=new OperSymbol("+",2,40);
+			operSymbols[i].ID=RESERVED_ADD;
 			i++;
-			m_ReservedKeySet[i]=new OperSymbol("-",2,40);
-			m_ReservedKeySet[i].ID=RESERVED_SUB;
+			operSymbols[i]=new OperSymbol("-",2,40);
+			operSymbols[i].ID=RESERVED_SUB;
 			i++;
-			m_ReservedKeySet[i]=new OperSymbol("*",2,60);
-			m_ReservedKeySet[i].ID=RESERVED_MUL;
+			operSymbols[i]=new OperSymbol("*",2,60);
+			operSymbols[i].ID=RESERVED_MUL;
 			i++;
-			m_ReservedKeySet[i]=new OperSymbol("/",2,60);
-			m_ReservedKeySet[i].ID=RESERVED_DIV;
+			operSymbols[i]=new OperSymbol("/",2,60);
+			operSymbols[i].ID=RESERVED_DIV;
 			i++;
-			m_ReservedKeySet[i]=new OperSymbol("(",0,100);
-			m_ReservedKeySet[i].ID=RESERVED_BRACKET_LEFT;
+			operSymbols[i]=new OperSymbol("(",0,100);
+			operSymbols[i].ID=RESERVED_BRACKET_LEFT;
 			i++;
-			m_ReservedKeySet[i]=new OperSymbol(")",1,1);
-			m_ReservedKeySet[i].ID=RESERVED_BRACKET_RIGHT;
+			operSymbols[i]=new OperSymbol(")",1,1);
+			operSymbols[i].ID=RESERVED_BRACKET_RIGHT;
 			i++;
-			m_ReservedKeySet[i]=new OperSymbol(">",3,30);
-			m_ReservedKeySet[i].ID=RESERVED_GREAT;
+			operSymbols[i]=new OperSymbol(">",3,30);
+			operSymbols[i].ID=RESERVED_GREAT;
 			i++;
-			m_ReservedKeySet[i]=new OperSymbol(">=",3,30);
-			m_ReservedKeySet[i].ID=RESERVED_GEQUAL;
+			operSymbols[i]=new OperSymbol(">=",3,30);
+			operSymbols[i].ID=RESERVED_GEQUAL;
 			i++;
-			m_ReservedKeySet[i]=new OperSymbol("==",3,30);
-			m_ReservedKeySet[i].ID=RESERVED_EQUAL;
+			operSymbols[i]=new OperSymbol("==",3,30);
+			operSymbols[i].ID=RESERVED_EQUAL;
 			i++;
-			m_ReservedKeySet[i]=new OperSymbol("<=",3,30);
-			m_ReservedKeySet[i].ID=RESERVED_SEQUAL;
+			operSymbols[i]=new OperSymbol("<=",3,30);
+			operSymbols[i].ID=RESERVED_SEQUAL;
 			i++;
-			m_ReservedKeySet[i]=new OperSymbol("<",3,30);
-			m_ReservedKeySet[i].ID=RESERVED_SMALL;
+			operSymbols[i]=new OperSymbol("<",3,30);
+			operSymbols[i].ID=RESERVED_SMALL;
 			i++;
-			m_ReservedKeySet[i]=new OperSymbol("!=",3,30);
-			m_ReservedKeySet[i].ID=RESERVED_NEQUAL;
+			operSymbols[i]=new OperSymbol("!=",3,30);
+			operSymbols[i].ID=RESERVED_NEQUAL;
 			i++;
-			m_ReservedKeySet[i]=new OperSymbol("!",1,50);
-			m_ReservedKeySet[i].ID=RESERVED_NOT;
+			operSymbols[i]=new OperSymbol("!",1,50);
+			operSymbols[i].ID=RESERVED_NOT;
 			i++;
-			m_ReservedKeySet[i]=new OperSymbol("&&",2,20);
-			m_ReservedKeySet[i].ID=RESERVED_AND;
+			operSymbols[i]=new OperSymbol("&&",2,20);
+			operSymbols[i].ID=RESERVED_AND;
 			i++;
-			m_ReservedKeySet[i]=new OperSymbol("||",2,10);
-			m_ReservedKeySet[i].ID=RESERVED_OR;
+			operSymbols[i]=new OperSymbol("||",2,10);
+			operSymbols[i].ID=RESERVED_OR;
 			i++;
 			// "@" is the sentinel that getValue0 pushes at both ends of the operator stack;
 			// caculate stops reducing when two of them meet.
-			m_ReservedKeySet[i]=new OperSymbol("@",0,0);
-			m_ReservedKeySet[i].ID=RESERVED_TAG;
+			operSymbols[i]=new OperSymbol("@",0,0);
+			operSymbols[i].ID=RESERVED_TAG;
 			i++;
-			m_ReservedKeySet[i]=new OperSymbol("<>",3,30);
-			m_ReservedKeySet[i].ID=RESERVED_IN;
+			operSymbols[i]=new OperSymbol("<>",3,30);
+			operSymbols[i].ID=RESERVED_IN;
 			i++;
-			m_ReservedKeySet[i]=new OperSymbol("=*",3,30);
-			m_ReservedKeySet[i].ID=RESERVED_MATCH;
-			return m_ReservedKeySet;
+			operSymbols[i]=new OperSymbol("=*",3,30);
+			operSymbols[i].ID=RESERVED_MATCH;
+			return operSymbols;
 		}
 		/// <summary>
 		/// Returns the distinct variable names in the condition in order of first appearance,
@@ -198,10 +198,9 @@ namespace Zallaro.Flower.FMCondition
 					// outer catch reports as -2.
 					try
 					{
-						string argtype=vector[i].GetType().FullName;
 						if(vector[i].GetType().FullName.CompareTo(STRING_TYPE_NAME)==0)
 						{
-							string runVar=new string(((string)vector[i]).ToCharArray());
+							string runVar=(string)vector[i];
 							if(runVar==null)
 							{
 								return -2;
@@ -213,7 +212,7 @@ namespace Zallaro.Flower.FMCondition
 							{
 								vectorOperData.Add(runVar);
 							}
-							else if(Syntax.checkConst(new string(runVar.ToCharArray())
+							else if(Syntax.checkConst(runVar
 								                      ,0))
 							{
 								vectorOperData.Add(runVar);
@@ -223,7 +222,7 @@ namespace Zallaro.Flower.FMCondition
 								// Each operator is pushed and then the stack is reduced at once.
 								// This is operator-precedence (shunting-yard) evaluation done in a
 								// single pass.
-								vectorOper.Add(m_ReservedKeySet[findReservedKey(new string(runVar.ToCharArray()))]);
+								vectorOper.Add(m_ReservedKeySet[findReservedKey(runVar)]);
 								caculate(vectorOper
 									    ,vectorOperData
 									    ,p_Debug);
@@ -650,7 +649,7 @@ namespace Zallaro.Flower.FMCondition
 				}
 				return "true";
 			}
-			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,8);
+			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,Syntax.DATATYPE_BOOL);
 			if(type==0)
 			{
 				string trueData=null;
@@ -759,7 +758,7 @@ namespace Zallaro.Flower.FMCondition
 				}
 				return "false";
 			}
-			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,8);
+			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,Syntax.DATATYPE_BOOL);
 			if(type==0)
 			{
 				// With the check at 0, only a boolean "false" can decide the result. Because the
@@ -814,7 +813,7 @@ namespace Zallaro.Flower.FMCondition
 		/// </summary>
 		private static string not0(string p_Data1)
 		{
-			int type=Syntax.ValidSameDataType(p_Data1,p_Data1,8);
+			int type=Syntax.ValidSameDataType(p_Data1,p_Data1,Syntax.DATATYPE_BOOL);
 			if(type==0)
 			{
 				return null;
@@ -834,14 +833,14 @@ namespace Zallaro.Flower.FMCondition
 		/// </summary>
 		private static string nequal0(string p_Data1,string p_Data2)
 		{
-			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,RESERVED_TAG);
+			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,Syntax.DATATYPE_DATETIME|Syntax.DATATYPE_NUMBER|Syntax.DATATYPE_STRING|Syntax.DATATYPE_BOOL);
 			if(type==0)
 			{
 				return null;
 			}
-			else if(((type & 1)!=0)
-				|| ((type & 4)!=0)
-				||((type & 8)!=0))
+			else if(((type & Syntax.DATATYPE_DATETIME)!=0)
+				|| ((type & Syntax.DATATYPE_STRING)!=0)
+				||((type & Syntax.DATATYPE_BOOL)!=0))
 			{
 				if(p_Data1.CompareTo(p_Data2)!=0)
 				{
@@ -860,13 +859,13 @@ namespace Zallaro.Flower.FMCondition
 		}
 		private static string small0(string p_Data1,string p_Data2)
 		{
-			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,7);
+			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,Syntax.DATATYPE_DATETIME|Syntax.DATATYPE_NUMBER|Syntax.DATATYPE_STRING);
 			if(type==0)
 			{
 				return null;
 			}
-			else if(((type & 1)!=0)
-				||((type & 4)!=0))
+			else if(((type & Syntax.DATATYPE_DATETIME)!=0)
+				||((type & Syntax.DATATYPE_STRING)!=0))
 			{
 				// When the right operand is two characters long, "<" is always false. In the same
 				// case "<=" is true only if the left is also at most two characters.
@@ -892,13 +891,13 @@ namespace Zallaro.Flower.FMCondition
 		}
 		private static string sequal0(string p_Data1,string p_Data2)
 		{
-			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,7);
+			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,Syntax.DATATYPE_DATETIME|Syntax.DATATYPE_NUMBER|Syntax.DATATYPE_STRING);
 			if(type==0)
 			{
 				return null;
 			}
-			else if(((type & 1)!=0)
-				||((type & 4)!=0))
+			else if(((type & Syntax.DATATYPE_DATETIME)!=0)
+				||((type & Syntax.DATATYPE_STRING)!=0))
 			{
 				if(p_Data2.Length==2)//char '' or boolean false
 				{
@@ -925,22 +924,22 @@ namespace Zallaro.Flower.FMCondition
 		}
 		private static string equal0(string p_Data1,string p_Data2,int p_Type)
 		{
-			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,RESERVED_TAG);
+			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,Syntax.DATATYPE_DATETIME|Syntax.DATATYPE_NUMBER|Syntax.DATATYPE_STRING|Syntax.DATATYPE_BOOL);
 			if(type==0)
 			{
 				return null;
 			}
 			else 
 			{
-				if(((type & 1)!=0)
-					||((type & 4)!=0)
-					||((type & 8)!=0))
+				if(((type & Syntax.DATATYPE_DATETIME)!=0)
+					||((type & Syntax.DATATYPE_STRING)!=0)
+					||((type & Syntax.DATATYPE_BOOL)!=0))
 				{
 					// For the "<>" membership operator on quoted values, the first and last
 					// characters are stripped from both sides. The right side is split on commas
 					// and each item is trimmed; the result is true if the left equals any item.
 					// Example: 'b' <> 'a, b,c' gives "true".
-					if( ((type & 4)!=0)
+					if( ((type & Syntax.DATATYPE_STRING)!=0)
 						&& p_Type==RESERVED_IN)
 					{
 						p_Data1=p_Data1.Substring(1,p_Data1.Length-2);
@@ -979,13 +978,13 @@ namespace Zallaro.Flower.FMCondition
 		}
 		private static string gequal0(string p_Data1,string p_Data2)
 		{
-			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,7);
+			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,Syntax.DATATYPE_DATETIME|Syntax.DATATYPE_NUMBER|Syntax.DATATYPE_STRING);
 			if(type==0)
 			{
 				return null;
 			}
-			else if(((type & 1)!=0)
-				||((type & 4)!=0))
+			else if(((type & Syntax.DATATYPE_DATETIME)!=0)
+				||((type & Syntax.DATATYPE_STRING)!=0))
 			{
 				if(p_Data1.Length==2)//char '' or boolean false
 				{
@@ -1012,13 +1011,13 @@ namespace Zallaro.Flower.FMCondition
 		}
 		private static string great0(string p_Data1,string p_Data2)
 		{
-			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,7);
+			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,Syntax.DATATYPE_DATETIME|Syntax.DATATYPE_NUMBER|Syntax.DATATYPE_STRING);
 			if(type==0)
 			{
 				return null;
 			}
-			else if(((type & 1)!=0)
-				||((type & 4)!=0))
+			else if(((type & Syntax.DATATYPE_DATETIME)!=0)
+				||((type & Syntax.DATATYPE_STRING)!=0))
 			{
 				if(p_Data1.Length==2)//char '' or boolean false
 				{
@@ -1461,19 +1460,19 @@ namespace Zallaro.Flower.FMCondition
 		/// and the right side is used as a .NET regular expression that may match anywhere in the
 		/// left. Any other type gives null, and an invalid pattern throws.
 		/// </summary>
-		private static string match0(string p_Data11,string p_Data21)
+		private static string match0(string p_Data1,string p_Data2)
 		{
-			int type=Syntax.ValidSameDataType(p_Data11,p_Data21,RESERVED_TAG);
+			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,Syntax.DATATYPE_DATETIME|Syntax.DATATYPE_NUMBER|Syntax.DATATYPE_STRING|Syntax.DATATYPE_BOOL);
 			if(type==0)
 			{
 				return null;
 			}
-			else if(((type & 4)!=0))
+			else if(((type & Syntax.DATATYPE_STRING)!=0))
 			{
-				p_Data11=p_Data11.Substring(1,p_Data11.Length-2);
-				p_Data21=p_Data21.Substring(1,p_Data21.Length-2);
-				MatchCollection matches=Regex.Matches(p_Data11
-					,p_Data21.ToString()); 
+				p_Data1=p_Data1.Substring(1,p_Data1.Length-2);
+				p_Data2=p_Data2.Substring(1,p_Data2.Length-2);
+				MatchCollection matches=Regex.Matches(p_Data1
+					,p_Data2); 
 				if(matches.Count>0)
 				{
 					return "true";
@@ -1511,9 +1510,7 @@ namespace Zallaro.Flower.FMCondition
 					&& p_Data2.GetType().FullName.CompareTo(STRING_TYPE_NAME)==0)
 			{
 
-				string p_Data11=(string)p_Data1;
-				string p_Data21=(string)p_Data2;
-				runVar=match0(p_Data11,p_Data21);
+				runVar=match0((string)p_Data1,(string)p_Data2);
 			}
 			else 
 			{
@@ -2087,7 +2084,7 @@ namespace Zallaro.Flower.FMCondition
 		}
 		private static string div0(string p_Data1,string p_Data2)
 		{
-			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,2);
+			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,Syntax.DATATYPE_NUMBER);
 			if(type==0)
 			{
 				return null;
@@ -2142,7 +2139,7 @@ namespace Zallaro.Flower.FMCondition
 		}
 		private static string mul0(string p_Data1,string p_Data2)
 		{
-			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,2);
+			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,Syntax.DATATYPE_NUMBER);
 			if(type==0)
 			{
 				return null;
@@ -2155,7 +2152,7 @@ namespace Zallaro.Flower.FMCondition
 			{
 				return (Double.Parse(p_Data1)*Double.Parse(p_Data2)).ToString();
 			}
-			return ((long)(long.Parse(p_Data1)*long.Parse(p_Data2))).ToString();
+			return (long.Parse(p_Data1)*long.Parse(p_Data2)).ToString();
 		}
 		private static string sub(object p_Data1,object p_Data2)
 		{
@@ -2203,7 +2200,7 @@ namespace Zallaro.Flower.FMCondition
 		}
 		private static string sub0(string p_Data1,string p_Data2)
 		{
-			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,2);
+			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,Syntax.DATATYPE_NUMBER);
 			if(type==0)
 			{
 				return null;
@@ -2213,7 +2210,7 @@ namespace Zallaro.Flower.FMCondition
 			{
 				return (Double.Parse(p_Data1)-Double.Parse(p_Data2)).ToString();
 			}
-			return ((long)(long.Parse(p_Data1)-long.Parse(p_Data2))).ToString();
+			return (long.Parse(p_Data1)-long.Parse(p_Data2)).ToString();
 		}
 		private static string add(object p_Data1,object p_Data2)
 		{
@@ -2261,14 +2258,14 @@ namespace Zallaro.Flower.FMCondition
 		}
 		private static string add0(string p_Data1,string p_Data2)
 		{
-			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,6);
+			int type=Syntax.ValidSameDataType(p_Data1,p_Data2,Syntax.DATATYPE_NUMBER|Syntax.DATATYPE_STRING);
 			if(type==0)
 			{
 				return null;
 			}
 			// For type bit 4, the inner text of the two quoted values is joined inside single
 			// quotes: 'ab' + 'cd' gives 'abcd'.
-			if((type & 4)!=0)
+			if((type & Syntax.DATATYPE_STRING)!=0)
 			{
 				return "'"+p_Data1.Substring(1,p_Data1.Length-1-1)+p_Data2.Substring(1,p_Data2.Length-1-1)+"'";
 			}
@@ -2278,7 +2275,7 @@ namespace Zallaro.Flower.FMCondition
 			{
 				return (Double.Parse(p_Data1)+Double.Parse(p_Data2)).ToString();
 			}
-			return ((long)(long.Parse(p_Data1)+long.Parse(p_Data2))).ToString();
+			return (long.Parse(p_Data1)+long.Parse(p_Data2)).ToString();
 		}
 		/*	find first element include ReservedKeyString or Variant or ConstString
 		 *  returns: ReservedKeyString or Variant or ConstString
@@ -2322,21 +2319,21 @@ namespace Zallaro.Flower.FMCondition
 		//@||
 		//@<>
 		//@=*
-		private static string getExpress(ArrayList p_Return)
+		private static string getExpress(ArrayList p_Tokens)
 		{
 			// Rebuilds readable text from the tokens, each preceded by a space, with lists shown
 			// as [a,b,c].
-			string rStr=new string("".ToCharArray());
-			for(int i=0;i<p_Return.Count;i++)
+			string rStr="";
+			for(int i=0;i<p_Tokens.Count;i++)
 			{
-				if(p_Return[i].GetType().FullName.CompareTo(STRING_TYPE_NAME)==0)
+				if(p_Tokens[i].GetType().FullName.CompareTo(STRING_TYPE_NAME)==0)
 				{
-					rStr=rStr+" "+(string)p_Return[i];
+					rStr=rStr+" "+(string)p_Tokens[i];
 				}
 				else 
 				{
 					rStr+=" [";
-					ArrayList vectorData=(ArrayList)p_Return[i];
+					ArrayList vectorData=(ArrayList)p_Tokens[i];
 					int j=0;
 					if(j<vectorData.Count)
 					{
@@ -2355,7 +2352,7 @@ namespace Zallaro.Flower.FMCondition
 					rStr+="]";
 				}
 			} 
-			return new string(rStr.ToCharArray());
+			return rStr;
 		}
 		/*parse default string to detail vector
 		 *returns vector 
@@ -2375,7 +2372,7 @@ namespace Zallaro.Flower.FMCondition
 			}
 
 			ArrayList vectorStr=new ArrayList();
-			string bufferString=new string(p_Condition.Trim().ToCharArray());
+			string bufferString=p_Condition.Trim();
 			int bufferpos=0;
 			string element;
 			bool isFind=false;
@@ -2464,7 +2461,7 @@ namespace Zallaro.Flower.FMCondition
 			}
 
 			ArrayList vectorStr=new ArrayList();
-			string bufferString=new string(p_Condition.Trim().ToCharArray());
+			string bufferString=p_Condition.Trim();
 			int bufferpos=0;
 			string element;
 			bool isFind=false;
@@ -2508,7 +2505,7 @@ namespace Zallaro.Flower.FMCondition
 		 *  returns: the index of find element
 		 *  if not find return -1
 		 */
-		private static int findVariant(ArrayList p_Vector,string p_Condition)
+		private static int findVariant(ArrayList p_Vector,string p_VariantName)
 		{
 			if(p_Vector==null)
 			{
@@ -2517,7 +2514,7 @@ namespace Zallaro.Flower.FMCondition
 			int i=0;
 			// The name is trimmed, but the tokens it is compared with are not. Matching is exact
 			// and case-sensitive.
-			string buffer=p_Condition.Trim();
+			string buffer=p_VariantName.Trim();
 			string element;
 			for(
 				;
@@ -2588,8 +2585,7 @@ namespace Zallaro.Flower.FMCondition
 			}
 			// The candidate is trimmed, so a space next to a one-character operator still matches
 			// it, and the trimmed text is returned.
-			string str=new string(p_KeyString.ToCharArray());
-			str=str.Trim();
+			string str=p_KeyString.Trim();
 			int i=0;
 			for(
 				;
@@ -2613,8 +2609,7 @@ namespace Zallaro.Flower.FMCondition
 		 */
 		private static int findReservedKey(string p_KeyString)
 		{
-			string str=new string(p_KeyString.ToCharArray());
-			str=str.Trim();
+			string str=p_KeyString.Trim();
 			int i=0;
 			for(
 				;
@@ -2637,7 +2632,7 @@ namespace Zallaro.Flower.FMCondition
 		/// </summary>
 		private static void printInfo1(string p_Oper,object p_Data1)
 		{
-			string buf=new string("".ToCharArray());
+			string buf="";
 			if(p_Data1==null)
 			{
 				buf="[null]";
@@ -2671,7 +2666,7 @@ namespace Zallaro.Flower.FMCondition
 		}
 		private static void printInfo2(string p_Oper,object p_Data1,object p_Data2)
 		{
-			string buf=new string("".ToCharArray());
+			string buf="";
 			if(p_Data1==null)
 			{
 				buf="[null]";
@@ -2738,7 +2733,7 @@ namespace Zallaro.Flower.FMCondition
 
 		private static void printInfo3(string p_Oper,object p_Data1,object p_Data2,object p_Data3)
 		{
-			string buf=new string("".ToCharArray());
+			string buf="";
 			if(p_Data1==null)
 			{
 				buf="[null]";

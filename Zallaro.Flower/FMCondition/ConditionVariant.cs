@@ -55,31 +55,31 @@ namespace Zallaro.Flower.FMCondition
         public string VariantType
         {
             get { return m_strType; }
-            set { m_strType = (string)value; }
+            set { m_strType = value; }
         }
 		
         public string VariantKind
         {
 			get{return m_strKind;}
-			set{m_strKind = (string)value;}
+			set{m_strKind = value;}
 		}
 
         public string FieldValue
         {
 			get{return m_strFieldValue;}
-			set{m_strFieldValue = (string)value;}
+			set{m_strFieldValue = value;}
 		}
 
         public object VariantResult
         {
 			get{return m_objValue;}
-            set { m_objValue = (object)value; }
+            set { m_objValue = value; }
         }
 
         public string Source
         {
             get { return m_strSource; }
-            set { m_strSource = (string)value; }
+            set { m_strSource = value; }
         }
 
 		/// <summary>
@@ -93,7 +93,7 @@ namespace Zallaro.Flower.FMCondition
 
         public void AddValue(String p_strValue)
         {
-            m_listValue.Add((object)p_strValue);
+            m_listValue.Add(p_strValue);
 		}
 	}
 }

@@ -156,12 +156,12 @@ namespace Zallaro.Flower.FMCondition
             }
 
 
-            ArrayList l_listCondition2 = new ArrayList();
+            ArrayList l_listTotalResultExpress = new ArrayList();
             int l_intConditionTotalResult = Condition.getValue(p_strExpress,
                                                                l_listParseCondition,
-                                                               l_listCondition2);
+                                                               l_listTotalResultExpress);
 
-            FMConditionLog.WriteLog(p_strExpress, l_intConditionTotalResult, l_listCondition2.Count > 0 ? l_listCondition2[0].ToString() : null);
+            FMConditionLog.WriteLog(p_strExpress, l_intConditionTotalResult, l_listTotalResultExpress.Count > 0 ? l_listTotalResultExpress[0].ToString() : null);
             // Only a result of exactly 1 counts as true; 0, -1 and -2 all return false.
             if (l_intConditionTotalResult == 1)
             {
@@ -180,7 +180,7 @@ namespace Zallaro.Flower.FMCondition
             System.Data.DataSet l_DataSet = l_conditionDAL.GetFormCondition(this.m_strFormKind, this.m_strMuid);
             SubCondition l_subCondition;
 
-            string l_strFormKaind;
+            string l_strFormKind;
             string l_strSubCode;
             string l_strSubExpress;
             string l_strCodeType;
@@ -192,11 +192,11 @@ namespace Zallaro.Flower.FMCondition
             {
                 if (l_drSubCondition["FORM_KIND"] != System.DBNull.Value)
                 {
-                    l_strFormKaind = (string)l_drSubCondition["FORM_KIND"];
+                    l_strFormKind = (string)l_drSubCondition["FORM_KIND"];
                 }
                 else
                 {
-                    l_strFormKaind = "";
+                    l_strFormKind = "";
                 }
 
                 if (l_drSubCondition["SUB_CODE"] != System.DBNull.Value)
@@ -224,16 +224,16 @@ namespace Zallaro.Flower.FMCondition
 
                         // Splitting on quotes gives index 1 as the first quoted value; without one
                         // the expression is left unchanged.
-                        string[] siteCode = l_strSubExpress.Split(new string[] { "'" }, StringSplitOptions.RemoveEmptyEntries);
-                        if (siteCode.Length > 1)
+                        string[] quoteParts = l_strSubExpress.Split(new string[] { "'" }, StringSplitOptions.RemoveEmptyEntries);
+                        if (quoteParts.Length > 1)
                         {
-                            string siteCode2 = siteCode[1];
-                            va_siteCodeKeyValue = va_siteCodeValue.Where(p => p.ItemValue == siteCode2).ToList();
+                            string siteCode = quoteParts[1];
+                            va_siteCodeKeyValue = va_siteCodeValue.Where(p => p.ItemValue == siteCode).ToList();
                             if (va_siteCodeKeyValue != null && va_siteCodeKeyValue.Count > 0)
                             {
                                 // Replace swaps every occurrence of that text in the expression,
                                 // not only the quoted one.
-                                l_strSubExpress = l_strSubExpress.Replace(siteCode2, va_siteCodeKeyValue.First().Id);
+                                l_strSubExpress = l_strSubExpress.Replace(siteCode, va_siteCodeKeyValue.First().Id);
                             }
                         }
                     }
@@ -243,7 +243,7 @@ namespace Zallaro.Flower.FMCondition
                     l_strSubExpress = "";
                 }
                 l_strCodeType = l_drSubCondition["CODE_TYPE"].ToString();
-                l_subCondition = new SubCondition(l_strFormKaind,
+                l_subCondition = new SubCondition(l_strFormKind,
                                                   l_strSubCode,
                                                   l_strSubExpress,
                                                   l_strCodeType);
@@ -301,7 +301,7 @@ namespace Zallaro.Flower.FMCondition
             int l_intSubConditionCount = this.m_listSubCondition.Count;
             for (int i = 0; i < l_intSubConditionCount; i++)
             {
-                l_subCondition = (SubCondition)this.m_listSubCondition[i];
+                l_subCondition = this.m_listSubCondition[i];
                 if (l_subCondition != null && l_subCondition.SubCode == p_strSubCode)
                 {
                     return l_subCondition;

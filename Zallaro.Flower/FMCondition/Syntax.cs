@@ -141,30 +141,30 @@ namespace Zallaro.Flower.FMCondition
             {
                 if (checkConstBoolean(p_Buffer, p_FromPos))
                 {
-                    string l_RightBoolean = null;
-                    string l_WrongBoolean = null;
+                    string l_ShorterBoolean = null;
+                    string l_LongerBoolean = null;
 
                     // The longer word is tested here, so with "false" (5) and "true" (4) the test
                     // is against "true"; only the shorter substring is taken, to stay within the
                     // buffer.
                     if (BOOL_FALSE.Length >= BOOL_TRUE.Length)
                     {
-                        l_RightBoolean = BOOL_TRUE;
-                        l_WrongBoolean = BOOL_FALSE;
+                        l_ShorterBoolean = BOOL_TRUE;
+                        l_LongerBoolean = BOOL_FALSE;
                     }
                     else
                     {
-                        l_RightBoolean = BOOL_FALSE;
-                        l_WrongBoolean = BOOL_TRUE;
+                        l_ShorterBoolean = BOOL_FALSE;
+                        l_LongerBoolean = BOOL_TRUE;
                     }
 
-                    if (l_RightBoolean.CompareTo(p_Buffer.Substring(p_FromPos, l_RightBoolean.Length + p_FromPos - p_FromPos)) == 0)
+                    if (l_ShorterBoolean.CompareTo(p_Buffer.Substring(p_FromPos, l_ShorterBoolean.Length)) == 0)
                     {
-                        return l_RightBoolean;
+                        return l_ShorterBoolean;
                     }
                     else
                     {
-                        return l_WrongBoolean;
+                        return l_LongerBoolean;
                     }
                 }
                 else
