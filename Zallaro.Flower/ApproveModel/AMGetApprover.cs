@@ -41,17 +41,17 @@ namespace Zallaro.Flower.ApproveModel
 			// fewer than three fields throws, and so does a non-numeric sequence. Any fields after
 			// the third are ignored.
 			string[] approves = strResult.Split(';');
-			string[] a;
+			string[] fields;
 			AMApprover info;
 			foreach (string approve in approves)
 			{
-				a = approve.Split(',');
+				fields = approve.Split(',');
 				// Passing "" as the type makes the constructor look the employee up with that
 				// type. Each entry costs one database query, and EmpType comes back as "".
-				info = new AMApprover(a[0].ToString(), "");
+				info = new AMApprover(fields[0], "");
 				// A negative sequence from the string is stored as 0 by the setter.
-				info.Sequence = Convert.ToInt32(a[1]);
-				info.LevelName = a[2];
+				info.Sequence = Convert.ToInt32(fields[1]);
+				info.LevelName = fields[2];
 				results.Add(info);
 			}
 			return results;
@@ -71,14 +71,14 @@ namespace Zallaro.Flower.ApproveModel
 			}
 
 			string[] approves = strResult.Split(';');
-			string[] a;
+			string[] fields;
 			AMApprover info;
 			foreach (string approve in approves)
 			{
-				a = approve.Split(',');
-				info = new AMApprover(a[0].ToString(), "");
-				info.Sequence = Convert.ToInt32(a[1]);
-				info.LevelName = a[2];
+				fields = approve.Split(',');
+				info = new AMApprover(fields[0], "");
+				info.Sequence = Convert.ToInt32(fields[1]);
+				info.LevelName = fields[2];
 				results.Add(info);
 			}
 			return results;
@@ -101,14 +101,14 @@ namespace Zallaro.Flower.ApproveModel
 		}
 
 			string[] approves = strResult.Split(';');
-			string[] a;
+			string[] fields;
 			AMApprover info;
 			foreach (string approve in approves)
 			{
-				a = approve.Split(',');
-				info = new AMApprover(a[0].ToString(), "");
-				info.Sequence = Convert.ToInt32(a[1]);
-				info.LevelName = a[2];
+				fields = approve.Split(',');
+				info = new AMApprover(fields[0], "");
+				info.Sequence = Convert.ToInt32(fields[1]);
+				info.LevelName = fields[2];
 				results.Add(info);
 			}
 			return results;
@@ -128,14 +128,14 @@ namespace Zallaro.Flower.ApproveModel
 		}
 
 			string[] approves = strResult.Split(';');
-			string[] a;
+			string[] fields;
 			AMApprover info;
 			foreach (string approve in approves)
 			{
-				a = approve.Split(',');
-				info = new AMApprover(a[0].ToString(), "");
-				info.Sequence = Convert.ToInt32(a[1]);
-				info.LevelName = a[2];
+				fields = approve.Split(',');
+				info = new AMApprover(fields[0], "");
+				info.Sequence = Convert.ToInt32(fields[1]);
+				info.LevelName = fields[2];
 				results.Add(info);
 			}
 			return results;
@@ -159,14 +159,14 @@ namespace Zallaro.Flower.ApproveModel
 			}
 
 			string[] approves = strResult.Split(';');
-			string[] a;
+			string[] fields;
 			AMApprover info;
 			foreach (string approve in approves)
 			{
-				a = approve.Split(',');
-				info = new AMApprover(a[0].ToString(), "");
-				info.Sequence = Convert.ToInt32(a[1]);
-				info.LevelName = a[2];
+				fields = approve.Split(',');
+				info = new AMApprover(fields[0], "");
+				info.Sequence = Convert.ToInt32(fields[1]);
+				info.LevelName = fields[2];
 				results.Add(info);
 			}
 			return results;
@@ -190,14 +190,14 @@ namespace Zallaro.Flower.ApproveModel
 			}
 
 			string[] approves = strResult.Split(';');
-			string[] a;
+			string[] fields;
 			AMApprover info;
 			foreach (string approve in approves)
 			{
-				a = approve.Split(',');
-				info = new AMApprover(a[0].ToString(), "");
-				info.Sequence = Convert.ToInt32(a[1]);
-				info.LevelName = a[2];
+				fields = approve.Split(',');
+				info = new AMApprover(fields[0], "");
+				info.Sequence = Convert.ToInt32(fields[1]);
+				info.LevelName = fields[2];
 				results.Add(info);
 			}
 			return results;

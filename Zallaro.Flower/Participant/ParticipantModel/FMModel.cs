@@ -276,14 +276,14 @@ namespace Zallaro.Flower.Participant.ParticipantModel
             }
             if (fieldType == "FLOAT")
             {
-                float strValue = TableFieldsHelper.GetFloatValue(si, 0, 0, p_strFieldName);
-                flmoney = strValue;
+                float floatValue = TableFieldsHelper.GetFloatValue(si, 0, 0, p_strFieldName);
+                flmoney = floatValue;
                 indexFieldType++;
             }
             if (fieldType == "INTEGER")
             {
-                int strValue = TableFieldsHelper.GetIntValue(si, 0, 0, p_strFieldName);
-                flmoney = (float)strValue;
+                int intValue = TableFieldsHelper.GetIntValue(si, 0, 0, p_strFieldName);
+                flmoney = (float)intValue;
                 indexFieldType++;
             }
             // Zero means none of the three branches matched, so the field type is unsupported.
@@ -299,13 +299,13 @@ namespace Zallaro.Flower.Participant.ParticipantModel
         {
             // "*" is returned when no currency table or field is configured, and also when the
             // stored value is blank.
-            string flmoney = "*";
+            string currency = "*";
             if (string.IsNullOrWhiteSpace(p_strTableName) || string.IsNullOrWhiteSpace(p_strFieldName))
             {
-                return flmoney;
+                return currency;
             }
             ////设置字段类型的基数，以避免同一个表中相同的字段有不同的类型
-            bool indexFieldType = false;
+            bool isStringField = false;
             System.Data.DataSet sd = this.m_ParticipantModeDal.GetFieldValue(p_strTableName, p_strFieldName, this.m_intFormNo);
             System.Data.DataTableCollection si = sd.Tables;
             int count = si.Count;
@@ -344,15 +344,15 @@ namespace Zallaro.Flower.Participant.ParticipantModel
             // Only text-typed fields are accepted for currency. Numeric types throw below.
             if (fieldType == "STRING")
             {
-                indexFieldType = true;
-                flmoney = TableFieldsHelper.GetStringValue(si, 0, 0, p_strFieldName);
-                flmoney = string.IsNullOrWhiteSpace(flmoney) ? "*" : flmoney;
+                isStringField = true;
+                currency = TableFieldsHelper.GetStringValue(si, 0, 0, p_strFieldName);
+                currency = string.IsNullOrWhiteSpace(currency) ? "*" : currency;
             }
-            if (!indexFieldType)
+            if (!isStringField)
             {
                 throw new System.ApplicationException("value Type is error");
             }
-            return flmoney;
+            return currency;
         }
 
         //读取单据组件类型
@@ -500,10 +500,10 @@ namespace Zallaro.Flower.Participant.ParticipantModel
                                 // "A;B" gives approvers A and B. A trailing ';', as in "A;", also
                                 // adds an empty id.
                                 string[] strSource = sil[p_i].Rows[p_j][0].ToString().Split(';');
-                                for (int p_strSource = 0; p_strSource < strSource.Length; p_strSource++)
+                                for (int i = 0; i < strSource.Length; i++)
                                 {
                                     Approver Approver = new Approver();
-                                    Approver.ApproverId = strSource[p_strSource].ToString();
+                                    Approver.ApproverId = strSource[i];
                                     list.Add(Approver);
                                 }
                             }

@@ -49,15 +49,15 @@ namespace Zallaro.Flower.Participant.ParticipantModel
 				if (count>0)
 				{
 					ApproverList listSource = new ApproverList();
-					Approver supperUserApprove = null;
+					Approver sourceApprover = null;
 
 					for (int i=0; i<count; i++)
 					{
 						string userCode = (string)sourceList[i];
 						
 						// Sequence is 1-based, so the single source gets sequence 1.
-						supperUserApprove = new Approver(userCode, null, null, i+1);
-						listSource.Add(supperUserApprove);
+						sourceApprover = new Approver(userCode, null, null, i+1);
+						listSource.Add(sourceApprover);
 					}
 
 					// 通过审批者模型取得审批者.
@@ -107,14 +107,14 @@ namespace Zallaro.Flower.Participant.ParticipantModel
 				string sourceName  = TableFieldsHelper.GetStringValue(tables, 0, 0, FM_MDLevel.SOURCE_NAME);
 				int fromLevel  	   = TableFieldsHelper.GetIntValue(tables, 0, 0, FM_MDLevel.FROM_LEVEL);
 				int toLevel        = TableFieldsHelper.GetIntValue(tables, 0, 0, FM_MDLevel.TO_LEVEL);
-				string ia  		   = TableFieldsHelper.GetStringValue(tables, 0, 0, FM_MDLevel.IS_ABSOLUTE);
+				string isAbsoluteFlag = TableFieldsHelper.GetStringValue(tables, 0, 0, FM_MDLevel.IS_ABSOLUTE);
 				// Flags are true only for "Y" in any case; null, empty or other values give false.
-				bool isAbsolute    = string.Equals(ia, "Y", StringComparison.OrdinalIgnoreCase);
+				bool isAbsolute    = string.Equals(isAbsoluteFlag, "Y", StringComparison.OrdinalIgnoreCase);
 
-				string ip  		   = TableFieldsHelper.GetStringValue(tables, 0, 0, FM_MDLevel.IS_APPLYER);
-				bool isApplyer     = string.Equals(ip, "Y", StringComparison.OrdinalIgnoreCase);
+				string isApplyerFlag = TableFieldsHelper.GetStringValue(tables, 0, 0, FM_MDLevel.IS_APPLYER);
+				bool isApplyer     = string.Equals(isApplyerFlag, "Y", StringComparison.OrdinalIgnoreCase);
 								
-				string up  		   = TableFieldsHelper.GetStringValue(tables, 0, 0, FM_MDLevel.IS_UPGRADE);
+				string isUpgrade = TableFieldsHelper.GetStringValue(tables, 0, 0, FM_MDLevel.IS_UPGRADE);
 				string matrixType  = TableFieldsHelper.GetStringValue(tables, 0, 0, FM_MDLevel.MATRIX_MODEL_TYPE);
 				int maxLevel 	   = TableFieldsHelper.GetIntValue(tables, 0, 0, FM_MDLevel.MAX_LEVEL);
 
@@ -130,7 +130,7 @@ namespace Zallaro.Flower.Participant.ParticipantModel
 					// options from the model row.
 					IList iList = AMGetApprover.GetApprover(
 						approverId, m_strFormKind, fromLevel, toLevel, isAbsolute, isApplyer,
-						up, matrixType, m_intFormNo, filterType, maxLevel, currentCultureCode);
+						isUpgrade, matrixType, m_intFormNo, filterType, maxLevel, currentCultureCode);
 
 					// 当人事数据异常时，兼容之前返回 null list 的情况
 					if (iList.Count == 0)

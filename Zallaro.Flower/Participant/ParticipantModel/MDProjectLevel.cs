@@ -60,14 +60,13 @@ namespace Zallaro.Flower.Participant.ParticipantModel
                 ApproverList approverlist = new ApproverList();
                 if (count > 0)
                 {
-                    approverlist = new ApproverList();
-                    Approver aponeApprover = null;
+                    Approver sourceApprover = null;
 
                     for (int i = 0; i < count; i++)
                     {
                         string approverid = (string)sources[i];
-                        aponeApprover = new Approver(approverid, null, null, i + 1);
-                        approverlist.Add(aponeApprover);
+                        sourceApprover = new Approver(approverid, null, null, i + 1);
+                        approverlist.Add(sourceApprover);
                     }
                 }
 
@@ -355,12 +354,12 @@ namespace Zallaro.Flower.Participant.ParticipantModel
         {
             ArrayList arraylist = new ArrayList();
             MDFormPerson mdFormPerson = new MDFormPerson(this.m_strFormKind, this.m_intFormNo);
-            string friParticipant = mdFormPerson.GetFormPerson(sourceId);
+            string formPerson = mdFormPerson.GetFormPerson(sourceId);
             // The form person is added only when the lookup returns a non-empty value, so the list
             // holds at most one id.
-            if (friParticipant != string.Empty)
+            if (formPerson != string.Empty)
             {
-                arraylist.Add(friParticipant);
+                arraylist.Add(formPerson);
             }
             return arraylist;
         }
@@ -370,9 +369,7 @@ namespace Zallaro.Flower.Participant.ParticipantModel
             // A null model is skipped, so the escalation and applicant paths may add nothing.
             if (projectApproveListModel != null)
             {
-                string approverRoleName = null;
-
-                approverRoleName = projectApproveListModel.ApproverRoleName;
+                string approverRoleName = projectApproveListModel.ApproverRoleName;
 
                 Approver approver = new Approver(projectApproveListModel.ApproverId, projectApproveListModel.ApproverName, approverRoleName, projectApproveListModel.ApproverSequence);
 

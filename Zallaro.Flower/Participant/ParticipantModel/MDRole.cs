@@ -129,9 +129,7 @@ namespace Zallaro.Flower.Participant.ParticipantModel
 		public override ApproverList GetApprover(string p_strModelDefineId, ApproverList listSource)
 		{
 			// 源 标准版 V2.2（0.0.4）中这个方法无意义
-			ApproverList approverList = new ApproverList();
-			approverList = GetApprover(p_strModelDefineId);
-			return approverList;
+			return GetApprover(p_strModelDefineId);
 		}
         
 		/// <summary>

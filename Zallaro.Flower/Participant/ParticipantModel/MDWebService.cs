@@ -120,7 +120,7 @@ namespace Zallaro.Flower.Participant.ParticipantModel
 				// error pointing to the log id.
 				if(nodeListRoot.Count == 0)
 				{
-					throw new Exception("WS Return Error,Please Reference wsInfoLog(ID:" + wsID.ToString() + ")");
+					throw new Exception("WS Return Error,Please Reference wsInfoLog(ID:" + wsID + ")");
 				}
 
 				XmlNodeList nodeList = xmlDoc.SelectNodes("//Approver");
@@ -130,7 +130,7 @@ namespace Zallaro.Flower.Participant.ParticipantModel
 					Approver approver = new Approver();
 					// Children are read by position, relying on the schema's fixed order: id,
 					// sequence, role.
-					approver.ApproverId = nodeList[i].ChildNodes[0].InnerText.ToString();
+					approver.ApproverId = nodeList[i].ChildNodes[0].InnerText;
 					approver.SequenceNo = int.Parse(nodeList[i].ChildNodes[1].InnerText);
 					approver.ApproveRole = nodeList[i].ChildNodes[2].InnerText;
 					approvalUserList.Add(approver);
