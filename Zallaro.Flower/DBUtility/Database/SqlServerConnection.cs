@@ -445,35 +445,35 @@ namespace Zallaro.Flower.DBUtility.Database
         /// <summary>
         /// LoadDataSetToDBName
         /// </summary>
-        /// <param name="spName">DBName  Like　##StudentInfo</param>
+        /// <param name="tableName">DBName  Like　##StudentInfo</param>
         /// <param name="ds">DataSet</param>
-        private void ParseDataSet(string spName, DataSet ds)
+        private void ParseDataSet(string tableName, DataSet ds)
         {
             StringBuilder strSql = new StringBuilder();
-            if (string.IsNullOrEmpty(spName))
-                spName = "select" + System.DateTime.Now.ToString("yyyyMMddhhmmssffff");
+            if (string.IsNullOrEmpty(tableName))
+                tableName = "select" + System.DateTime.Now.ToString("yyyyMMddhhmmssffff");
             if (ds != null && ds.Tables.Count > 0)
             {
                 for (int tableIndex = 0; tableIndex < ds.Tables.Count; tableIndex++)
                 {
                     // With more than one table, each name gets a suffix. String concatenation
-                    // yields spName + tableIndex + "1", for example "T" plus 0 plus 1 gives "T01",
+                    // yields tableName + tableIndex + "1", for example "T" plus 0 plus 1 gives "T01",
                     // and table 1 gives "T11".
                     if (ds.Tables.Count != 1)
                     {
                         // The name check does not look at the schema, but the table is created in
                         // gbpmTemp, so a table with this name in any schema blocks creation.
-                        strSql.AppendFormat("IF NOT EXISTS(SELECT * FROM sys.sysobjects WHERE name='{0}' AND type='u')", (spName + tableIndex + 1).Replace("'", "''"));
+                        strSql.AppendFormat("IF NOT EXISTS(SELECT * FROM sys.sysobjects WHERE name='{0}' AND type='u')", (tableName + tableIndex + 1).Replace("'", "''"));
                         strSql.Append(" BEGIN ");
-                        strSql.AppendFormat(" CREATE TABLE  [gbpmTemp].[{0}](", (spName + tableIndex + 1).Replace("]", "]]"));
+                        strSql.AppendFormat(" CREATE TABLE  [gbpmTemp].[{0}](", (tableName + tableIndex + 1).Replace("]", "]]"));
                     }
                     else
                     {
-                        strSql.AppendFormat("IF NOT EXISTS(SELECT * FROM sys.sysobjects WHERE name='{0}'  AND type='u')", spName.Replace("'", "''"));
+                        strSql.AppendFormat("IF NOT EXISTS(SELECT * FROM sys.sysobjects WHERE name='{0}'  AND type='u')", tableName.Replace("'", "''"));
                         strSql.Append(" BEGIN ");
-                        strSql.AppendFormat(" CREATE TABLE  [gbpmTemp].[{0}](", spName.Replace("]", "]]"));
+                        strSql.AppendFormat(" CREATE TABLE  [gbpmTemp].[{0}](", tableName.Replace("]", "]]"));
                     }
-                    int domnCount = 0;
+                    int columnIndex = 0;
                     foreach (DataColumn dataColomn in ds.Tables[tableIndex].Columns)
                     {
                         string scriptStr = string.Empty;
@@ -518,7 +518,7 @@ namespace Zallaro.Flower.DBUtility.Database
                                 scriptStr = " nvarchar not null";
                                 break;
                         }
-                        if (domnCount == 0)
+                        if (columnIndex == 0)
                         {
                             // The first column always becomes the primary key, so it must be
                             // unique and must not contain nulls.
@@ -530,7 +530,7 @@ namespace Zallaro.Flower.DBUtility.Database
                             // generated column list always ends with a trailing comma.
                             strSql.AppendFormat("[{0}] {1},", dataColomn.ColumnName.ToLower().Replace("]", "]]"), scriptStr);
                         }
-                        domnCount++;
+                        columnIndex++;
                     }
                     strSql.Append(")");
                     // There is no space before END; the closing parenthesis keeps the batch

@@ -18,9 +18,9 @@ namespace Zallaro.Flower.DataAccessLayer.ApproveModel
 		/// <param name="empType">获取员工所有资料的ID（根据EMPID或ID）</param>
 		public DataSet GetEmployee(string empId, string empType)
 		{
-            string mTemp = empId == null ? "" : empId.ToString();
+            string empIdText = empId ?? "";
 
-            string mCondition = string.Format("EMP_ID='{0}'", mTemp.Replace("'", "''"));
+            string mCondition = string.Format("EMP_ID='{0}'", empIdText.Replace("'", "''"));
             return GetEmployeeFuzzy(mCondition, empType);
 		}
 

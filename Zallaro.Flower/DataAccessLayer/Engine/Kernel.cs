@@ -51,9 +51,7 @@ namespace Zallaro.Flower.DataAccessLayer.Engine
 
 
             // A NULL output is DBNull, whose ToString gives an empty string rather than null.
-            string a = parameters[1].Value.ToString();
-
-            return a;
+            return parameters[1].Value.ToString();
 
 
 

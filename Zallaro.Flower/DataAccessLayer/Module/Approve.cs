@@ -56,20 +56,20 @@ namespace Zallaro.Flower.DataAccessLayer.Module
             parameterValues[6].Direction = ParameterDirection.Input;
             parameterValues[6].SqlDbType = SqlDbType.NVarChar;
             parameterValues[6].Value = formKind;
-            string str2 = "";
+            string formNoCsv = "";
             if (formNoList != null)
             {
                 // The loop stops at the first null entry, so any numbers after it are left out of
                 // the filter.
-                foreach (int? nullable in formNoList)
+                foreach (int? formNo in formNoList)
                 {
-                    if (!nullable.HasValue)
+                    if (!formNo.HasValue)
                     {
                         break;
                     }
                     // Builds a comma list. For example, {12, 7, null, 9} gives "12,7," and then
                     // "12,7" once the trailing comma is cut.
-                    str2 = str2 + nullable.Value.ToString() + ",";
+                    formNoCsv = formNoCsv + formNo.Value.ToString() + ",";
                 }
             }
             parameterValues[7] = new SqlParameter();
@@ -78,7 +78,7 @@ namespace Zallaro.Flower.DataAccessLayer.Module
             parameterValues[7].SqlDbType = SqlDbType.NVarChar;
             // An empty or null list sends a database null instead of an empty string, which
             // presumably lets the procedure skip the form number filter.
-            parameterValues[7].Value = string.IsNullOrWhiteSpace(str2) ? null : str2.Substring(0, str2.Length - 1);
+            parameterValues[7].Value = string.IsNullOrWhiteSpace(formNoCsv) ? null : formNoCsv.Substring(0, formNoCsv.Length - 1);
             parameterValues[8] = new SqlParameter();
             parameterValues[8].ParameterName = "@p_strApplyDateFrom";
             parameterValues[8].Direction = ParameterDirection.Input;
@@ -156,13 +156,12 @@ namespace Zallaro.Flower.DataAccessLayer.Module
             return new Connection(DatabaseType.SQLServer).ExecuteStoreProcedure(cmdText, parameterValues);
         }
 
-        public void UpdateSelectMark(string strFormApproveID, int strNewMark)
+        public void UpdateSelectMark(string strFormApproveID, int newMark)
         {
-            // The mark is an int despite its name and is passed as @NewImage; the form approve ID
-            // is capped at 30 characters.
+            // The mark is passed as @NewImage; the form approve ID is capped at 30 characters.
             SqlParameter[] parameterValues = new SqlParameter[] { new SqlParameter("@FormApproveID", SqlDbType.NVarChar, 30), new SqlParameter("@NewImage", SqlDbType.Int) };
             parameterValues[0].Value = strFormApproveID;
-            parameterValues[1].Value = strNewMark;
+            parameterValues[1].Value = newMark;
             // The result set is discarded, and only the update side effect matters.
             new Connection(DatabaseType.SQLServer).ExecuteStoreProcedure("usp_Facade_UpdateSelectMark", parameterValues);
         }

@@ -233,24 +233,24 @@ GetSourceTableName("fm_form_header"), GetSourceTableName("fm_form_list"));
                 tables = GetFormBackupTables(formKind);
 
                 //Backup by bach
-                int batchCount = 1;
+                int partialBatchCount = 1;
 
                 // Batches needed are totalCount / m_Limit, plus one more when there is a
                 // remainder. Example: 2500 forms with a limit of 1000 gives 3 batches of 1000,
                 // 1000 and 500. 2000 forms gives 2 full batches.
                 if (totalCount % m_Limit == 0)
                 {
-                    batchCount = 0;
+                    partialBatchCount = 0;
                 }
 
-                for (int i = 0; i < totalCount / m_Limit + batchCount; i++)
+                for (int i = 0; i < totalCount / m_Limit + partialBatchCount; i++)
                 {
                     int limit = m_Limit;
 
                     StringBuilder script = new StringBuilder("set xact_abort on;");
 
 
-                    if (batchCount == 1 && i == (totalCount / m_Limit))
+                    if (partialBatchCount == 1 && i == (totalCount / m_Limit))
                     {
                         limit = totalCount % m_Limit;
                     }

@@ -61,10 +61,7 @@ namespace Zallaro.Flower.Logging.Filters
 		    Type type = System.Type.GetType(filterData.TypeName);
             object[] parameters = new object[1] { filterData };
         
-            ILogFilter logFilter = null;
-            logFilter = (ILogFilter)Activator.CreateInstance(type,parameters);
-
-		    return logFilter;
+		    return (ILogFilter)Activator.CreateInstance(type,parameters);
 		}
 
         private static Hashtable ms_Filters = null;

@@ -61,10 +61,7 @@ namespace Zallaro.Flower.Logging.Formatters
             Type type = System.Type.GetType(formatterData.TypeName);
             object[] parameters = new object[1] { formatterData };
 
-            ILogFormatter logFormatter = null;
-            logFormatter = (ILogFormatter)Activator.CreateInstance(type,parameters);
-
-		    return logFormatter;
+		    return (ILogFormatter)Activator.CreateInstance(type,parameters);
 		}
 
         private static Hashtable ms_Formatters = null;

@@ -61,10 +61,7 @@ namespace Zallaro.Flower.Logging.Sinks
             // gives null and CreateInstance throws.
             Type type = System.Type.GetType(sinkData.TypeName);
             object[] parameters = new object[1] { sinkData };
-            ILogSink sink = null;
-            sink = (ILogSink)Activator.CreateInstance(type, parameters);
-
-            return sink;
+            return (ILogSink)Activator.CreateInstance(type, parameters);
         }
 
         private static Hashtable ms_Sinks = null;
