@@ -1,5 +1,6 @@
 using System;
 using Xunit;
+using Zallaro.Flower.DBUtility.Database;
 using Zallaro.Flower.SystemFramework;
 
 namespace Zallaro.Flower.Tests
@@ -33,6 +34,7 @@ namespace Zallaro.Flower.Tests
             Assert.Equal("Data Source=localhost,1;Initial Catalog=FlowER;Connect Timeout=1", ConnectionPool.GetConnectionString("FlowER"));
             Assert.Equal("Data Source=localhost,1;Initial Catalog=FlowER;Connect Timeout=1", ConnectionPool.GetOnlineConnectionString());
             Assert.Equal("Data Source=history-db;Initial Catalog=FlowER_History", ConnectionPool.GetConnectionString("FlowER_History"));
+            Assert.Equal("Data Source=history-db;Initial Catalog=FlowER_History", new OraConnection(DatabaseType.History).GetConnectionString());
         }
     }
 }

@@ -28,8 +28,6 @@ namespace Zallaro.Flower.DBUtility.Database
 		/// <param name="databaseType"></param>
 		public OraConnection(DatabaseType databaseType)
 		{
-			// Only FlowER and Online are mapped here. History and other values leave
-			// m_ConnectionString null.
 			if (databaseType == DatabaseType.FlowER)
 			{
 				CreateConnection("FlowER");
@@ -37,6 +35,10 @@ namespace Zallaro.Flower.DBUtility.Database
 			else if (databaseType == DatabaseType.Online)
 			{
 				CreateConnection("Online");
+			}
+			else if (databaseType == DatabaseType.History)
+			{
+				CreateConnection("FlowER_History");
 			}
 		}
 
