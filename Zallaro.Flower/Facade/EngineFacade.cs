@@ -900,9 +900,7 @@ namespace Zallaro.Flower.Facade
         /// <returns></returns>
         public bool Transfer(string p_strFormApproveId, string p_strActor, string p_strApprover, string p_strReason)
         {
-            Transfer(p_strFormApproveId, p_strActor, p_strApprover, "", p_strReason);
-
-            return true;
+            return Transfer(p_strFormApproveId, p_strActor, p_strApprover, "", p_strReason);
         }
 
         public bool Transfer(string p_strFormApproveId, string p_strActor, string p_strApprover, string p_strRoleName, string p_strReason)
