@@ -616,7 +616,7 @@ namespace Zallaro.Flower.FormEngine
             int intSerialB = 0;
             int intSerialA = 0;
             //以Phase为比较基准，先核实审批步骤前的所有完成或者填写人员（既不等待或者被退回）
-            for (int i = this.m_listFormApprove.Count - 1; i > 0; i--)
+            for (int i = this.m_listFormApprove.Count - 1; i >= 0; i--)
             {
                 if (this.m_listFormApprove[i].ApproveType == "A" && this.m_listFormApprove[i].ApproveStatus == "C")
                 {
