@@ -3267,7 +3267,7 @@ namespace Zallaro.Flower.FormEngine
 
         private string m_strCurrentAppValue;
 
-        private string m_actionReturnMessage;
+        private string m_actionReturnMessage = "";
 
         private ActiveApproveManager m_ActiveManager;
 
